@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SynergyUI : MonoBehaviour
+{
+    public IconLibrary iconLibrary;
+    public SynergyLibrary synergyLibrary;
+    public TemplateRecycler synergyTemplateList;
+
+    [Header("Tooltip")]
+    public GameObject tooltipObject;
+    public Text tooltipText;
+
+    /// <summary>
+    /// Indexed by colorIndex + 1: index 0 is no tier, then bronze, silver, gold.
+    /// </summary>
+    Color[] bonusColor =
+    {
+        new Color(1,1,1, 0.4f),
+        new Color(0.8f, 0.5f, 0.2f, 0.4f),
+        new Color(0.4f, 0.6f, 0.8f, 0.4f),
+        new Color(0.7f, 1f, 0f, 0.4f)
+    };
+
+    List<Boost> schoolBoosts = new List<Boost>();
+    List<Boost> teamBoosts = new List<Boost>();
+    Boost globalBoost;
+
+    public void ClearList(bool testMode = false)
+    {
+        if (testMode)
+        {
+            synergyTemplateList.Editor_Clear();
+        }
+        else
+        {
+            synergyTemplateList.Clear();
+        }
+
+        // All per-team and per-school boosts are rebuilt from scratch on every update.
+        globalBoost = new Boost();
+        teamBoosts.Clear();
+        schoolBoosts.Clear();
+
+        foreach (Team team in System.Enum.GetValues(typeof(Team)))
+        {
+            teamBoosts.Add(new Boost());
+        }
+
+        foreach (School school in System.Enum.GetValues(typeof(School)))
+        {
+            schoolBoosts.Add(new Boost());
+        }
+
+        HideTooltip();
+    }
+
+    public void UpdateSynergy(Deck<Card> deck, bool testMode = false)
+    {
+        ClearList(testMode);
+
+        List<Synergy> cards = synergyLibrary.GetSynergies(deck.cards);
+
+        for (int i = 0; i < cards.Count; i++)
+        {
+            SynergyEntry entry = synergyTemplateList.CreateEntry<SynergyEntry>();
+
+            entry.synergyUI = this;
+            // Entries for NONE teams fall through to a school label, which may itself be NONE.
+            entry.synergyName.text = cards[i].team != Team.NONE ? cards[i].team.ToString() : cards[i].school.ToString();
+            entry.icon.sprite = cards[i].team != Team.NONE ? iconLibrary.GetTeam(cards[i].team) : iconLibrary.GetSchool(cards[i].school);
+            entry.count.text = cards[i].count.ToString();
+
+            int bonusColorIndex = -1;
+
+            if (cards[i].team != Team.NONE)
+            {
+                entry.team = cards[i].team;
+                var bestTeam = synergyLibrary.teamBoosts[(int)cards[i].team];
+
+                for (int j = bestTeam.boost.Count - 1; j >= 0; j--)
+                {
+                    if (bestTeam.boost[j].requirement <= cards[i].count)
+                    {
+                        // Records the tier colour on the synergy, which the count of unmet entries
+                        // after the loop relies on.
+                        bonusColorIndex = (int)(cards[i].colorIndex = (int)bestTeam.boost[j].color);
+
+                        if (bestTeam.boost[j].global)
+                        {
+                            // Global tiers apply to every fighter; other tiers pass only their
+                            // global part to everyone.
+                            globalBoost.AddBoost(bestTeam.boost[j].boost);
+                        }
+                        else
+                        {
+                            globalBoost.AddGlobalPartOnly(bestTeam.boost[j].boost);
+                            teamBoosts[(int)cards[i].team].AddBoost(bestTeam.boost[j].boost);
+                        }
+                        
+                        break;
+                    }
+                }
+            }
+            else if (cards[i].school != School.NONE)
+            {
+                entry.school = cards[i].school;
+                var bestSchool = synergyLibrary.schoolBoosts[(int)cards[i].school];
+
+                for (int j = bestSchool.boost.Count - 1; j >= 0; j--)
+                {
+                    if (bestSchool.boost[j].requirement <= cards[i].count)
+                    {
+                        bonusColorIndex = (int)(cards[i].colorIndex = (int)bestSchool.boost[j].color);
+
+                        if (bestSchool.boost[j].global)
+                        {
+                            globalBoost.AddBoost(bestSchool.boost[j].boost);
+                        }
+                        else
+                        {
+                            globalBoost.AddGlobalPartOnly(bestSchool.boost[j].boost);
+                            schoolBoosts[(int)cards[i].school].AddBoost(bestSchool.boost[j].boost);
+                        }
+
+                        break;
+                    }
+                }
+            }
+            // bonusColorIndex stays -1 when no tier is met, which selects the neutral colour.
+            entry.background.color = bonusColor[bonusColorIndex + 1];
+        }
+
+        var nullCount = 0;
+
+        for (int i = 0; i < cards.Count; i++)
+        {
+            if (cards[i].colorIndex == -1)
+            {
+                nullCount++;
+            }
+        }
+
+        // School index 14 is scaled by the number of synergies that reach no tier; zero such
+        // synergies wipes it out.
+        schoolBoosts[14].MultiplyBoost(nullCount);
+    }
+
+    /// <summary>
+    /// Combines the global boost with the boosts for this fighter's team and school; NONE adds
+    /// nothing.
+    /// </summary>
+    public Boost RetrieveBoost(Team team, School school)
+    {
+        Boost retVal = new Boost();
+        retVal.AddBoost(globalBoost);
+        if (team != Team.NONE)
+        {
+            retVal.AddBoost(teamBoosts[(int)team]);
+        }
+
+        if (school != School.NONE)
+        {
+            retVal.AddBoost(schoolBoosts[(int)school]);
+        }
+
+        return retVal;
+    }
+
+    public void ShowExplanation(SynergyEntry entry)
+    {
+        string tooltipString = "";
+        if (entry.school != School.NONE)
+        {
+            tooltipString = synergyLibrary.schoolBoosts[(int)entry.school].tooltip;
+        }
+        else if (entry.team != Team.NONE)
+        {
+            tooltipString = synergyLibrary.teamBoosts[(int)entry.team].tooltip;
+        }
+        tooltipText.text = tooltipString;
+        tooltipObject.SetActive(true);
+    }
+
+    public void HideTooltip()
+    {
+        tooltipObject.SetActive(false);
+    }
+}

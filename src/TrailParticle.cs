@@ -1,0 +1,21 @@
+using DG.Tweening;
+using UnityEngine;
+
+public class TrailParticle : MonoBehaviour
+{
+    public ParticleSystem particles;
+    public float duration;
+
+    public void Setup(Vector3 endVector)
+    {
+        float speed = duration;
+
+        transform.LookAt(endVector);
+        transform.DOMove(endVector, speed);
+
+        particles.Play();
+
+        // The object is kept 0.5 s past the move so that the particles can finish.
+        Destroy(gameObject, speed + 0.5f);
+    }
+}
