@@ -212,7 +212,7 @@ public class DeckController : MonoBehaviour {
     private void SpawnInventory() {
         inventoryTemplateList.Clear();
         for (int i = 0; i < currentPlayer.inventory.Count; i++) {
-            GameObject newTemplate = inventoryTemplateList.CreateEntry();
+            Transform newTemplate = inventoryTemplateList.CreateEntry();
             newTemplate.GetComponent<Image>().sprite = currentPlayer.inventory.cards[i].data.icon;
         }
     }

@@ -274,12 +274,12 @@ public class FightingController : MonoBehaviour
 
             // Each turn begins with regeneration and then poison, before any stun check, so a
             // stunned fighter still heals and takes poison.
-            activeFighter.HealDamage(activeFighter.boost.healthRegeneration);
+            activeFighter.HealDamage(activeFighter.boost.healthRegeneration, animate);
 
             if (activeFighter.poison > 0)
             {
                 Debug.Log("Poison damage: " + activeFighter.poison);
-                activeFighter.TakeDamage(activeFighter.poison);
+                activeFighter.TakeDamage(activeFighter.poison, animate);
             }
             if (activeFighter.stun > 0)
             {

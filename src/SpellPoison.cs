@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.U2D;
 
 [CreateAssetMenu(menuName = "Spell/Poison")]
 public class SpellPoison : SpellBase

@@ -151,7 +151,7 @@ public class SynergyUI : MonoBehaviour
     /// Combines the global boost with the boosts for this fighter's team and school; NONE adds
     /// nothing.
     /// </summary>
-    public Boost RetrieveBoost(Team team, School school)
+    public Boost RetrieveBoost(Team team = Team.NONE, School school = School.NONE)
     {
         Boost retVal = new Boost();
         retVal.AddBoost(globalBoost);

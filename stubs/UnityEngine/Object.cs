@@ -1,0 +1,417 @@
+// Stand-in for the Unity engine's object model (UnityEngine.Object, GameObject, Component,
+// Transform, MonoBehaviour), which can't be had here. Only what the game's scripts call.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal bool destroyed;
+        string _name = "";
+
+        public virtual string name
+        {
+            get => _name;
+            set => _name = value;
+        }
+
+        public static implicit operator bool(Object o)
+        {
+            return !ReferenceEquals(o, null) && !o.destroyed;
+        }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = ReferenceEquals(a, null) || a.destroyed;
+            bool bNull = ReferenceEquals(b, null) || b.destroyed;
+            if (aNull || bNull)
+            {
+                return aNull && bNull;
+            }
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Object o ? this == o : other == null && destroyed;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return name;
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return Engine.Clone(original, null, null, false);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
+        {
+            return Engine.Clone(original, parent, null, false);
+        }
+
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
+        {
+            return Engine.Clone(original, parent, null, worldPositionStays);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
+        {
+            return Engine.Clone(original, null, position, true);
+        }
+
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
+        {
+            return Engine.Clone(original, parent, position, true);
+        }
+
+        /// <summary>Takes effect at the end of the frame, or after delay seconds of game time.</summary>
+        public static void Destroy(Object obj, float delay = 0f)
+        {
+            if (obj)
+            {
+                Engine.QueueDestroy(obj, Time.time + delay);
+            }
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj)
+            {
+                Engine.DestroyNow(obj);
+            }
+        }
+    }
+
+    public class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal Transform _transform;
+        internal bool _active = true;
+        internal long order;
+        public string tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name, params Type[] types)
+        {
+            this.name = name;
+            order = Engine.NextOrder();
+            bool rect = Array.Exists(types, t => t == typeof(RectTransform));
+            _transform = rect ? new RectTransform() : new Transform();
+            _transform.gameObject = this;
+            components.Add(_transform);
+            Engine.Register(this);
+            foreach (Type t in types)
+            {
+                if (t != typeof(RectTransform) && t != typeof(Transform))
+                {
+                    AddComponent(t);
+                }
+            }
+        }
+
+        public Transform transform => _transform;
+        public bool activeSelf => _active;
+        public bool activeInHierarchy => _active && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
+        public GameObject gameObject => this;
+
+        public void SetActive(bool value)
+        {
+            if (_active == value)
+            {
+                return;
+            }
+            _active = value;
+            if (value && activeInHierarchy)
+            {
+                Engine.AwakeTree(this);
+            }
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                if (type == _transform.GetType())
+                {
+                    return _transform;
+                }
+                // A RectTransform takes the place of the plain Transform, keeping its place in the tree.
+                Transform old = _transform;
+                Transform t = (Transform)Activator.CreateInstance(type, true);
+                t.gameObject = this;
+                t.localPosition = old.localPosition;
+                t.children.AddRange(old.children);
+                foreach (Transform c in t.children)
+                {
+                    c._parent = t;
+                }
+                t._parent = old._parent;
+                if (old._parent != null)
+                {
+                    old._parent.children[old._parent.children.IndexOf(old)] = t;
+                }
+                components[components.IndexOf(old)] = t;
+                _transform = t;
+                return t;
+            }
+            Component c2 = (Component)Activator.CreateInstance(type, true);
+            c2.gameObject = this;
+            components.Add(c2);
+            if (!Engine.loading && activeInHierarchy && c2 is MonoBehaviour mb)
+            {
+                Engine.Awake(mb);
+            }
+            return c2;
+        }
+
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components)
+            {
+                if (c is T t && !c.destroyed)
+                {
+                    return t;
+                }
+            }
+            return default(T);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            List<T> found = new List<T>();
+            foreach (Component c in components)
+            {
+                if (c is T t && !c.destroyed)
+                {
+                    found.Add(t);
+                }
+            }
+            return found.ToArray();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components)
+            {
+                if (type.IsInstanceOfType(c) && !c.destroyed)
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T[] all = GetComponentsInChildren<T>(includeInactive);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
+        /// <summary>Depth first, this object first, skipping inactive objects unless asked.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            Collect(found, includeInactive);
+            return found.ToArray();
+        }
+
+        void Collect<T>(List<T> found, bool includeInactive)
+        {
+            if (!includeInactive && !_active)
+            {
+                return;
+            }
+            foreach (Component c in components)
+            {
+                if (c is T t && !c.destroyed)
+                {
+                    found.Add(t);
+                }
+            }
+            foreach (Transform child in _transform.children)
+            {
+                child.gameObject.Collect(found, includeInactive);
+            }
+        }
+
+        /// <summary>Calls the named method, public or private, on every component that has it.</summary>
+        public void SendMessage(string methodName, object value = null)
+        {
+            foreach (Component c in components.ToArray())
+            {
+                if (c is MonoBehaviour mb && !c.destroyed)
+                {
+                    Engine.Call(mb, methodName, value);
+                }
+            }
+        }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject _gameObject;
+
+        public GameObject gameObject
+        {
+            get => _gameObject;
+            internal set => _gameObject = value;
+        }
+
+        public override string name
+        {
+            get => _gameObject.name;
+            set => _gameObject.name = value;
+        }
+
+        public Transform transform => _gameObject._transform;
+
+        public string tag
+        {
+            get => _gameObject.tag;
+            set => _gameObject.tag = value;
+        }
+
+        public T GetComponent<T>() => _gameObject.GetComponent<T>();
+        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
+        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+        public void SendMessage(string methodName, object value = null) => _gameObject.SendMessage(methodName, value);
+    }
+
+    public class Transform : Component
+    {
+        internal Transform _parent;
+        internal readonly List<Transform> children = new List<Transform>();
+        public Vector3 localPosition;
+
+        public Transform parent
+        {
+            get => _parent;
+            set => SetParent(value, true);
+        }
+
+        /// <summary>The parent's position plus localPosition.</summary>
+        public Vector3 position
+        {
+            get => _parent == null ? localPosition : _parent.position + localPosition;
+            set => localPosition = _parent == null ? value : value - _parent.position;
+        }
+
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index) => children[index];
+
+        public void SetParent(Transform p)
+        {
+            SetParent(p, true);
+        }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            Vector3 world = position;
+            bool wasActive = gameObject.activeInHierarchy;
+            if (_parent != null)
+            {
+                _parent.children.Remove(this);
+            }
+            _parent = p;
+            if (p != null)
+            {
+                p.children.Add(this);
+            }
+            if (worldPositionStays)
+            {
+                position = world;
+            }
+            if (!wasActive && gameObject.activeInHierarchy)
+            {
+                Engine.AwakeTree(gameObject);
+            }
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform child in children.ToArray())
+            {
+                child.SetParent(null, true);
+            }
+        }
+
+        public int GetSiblingIndex()
+        {
+            return _parent == null ? 0 : _parent.children.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent == null)
+            {
+                return;
+            }
+            _parent.children.Remove(this);
+            _parent.children.Insert(Math.Max(0, Math.Min(index, _parent.children.Count)), this);
+        }
+
+        /// <summary>A child by name, or a path of names split by '/'.</summary>
+        public Transform Find(string path)
+        {
+            Transform current = this;
+            foreach (string part in path.Split('/'))
+            {
+                current = current.children.Find(c => c.gameObject.name == part);
+                if (current == null)
+                {
+                    return null;
+                }
+            }
+            return current;
+        }
+
+        /// <summary>Rotation plays no part in this stand-in's 2D layout, so nothing turns.</summary>
+        public void LookAt(Vector3 target)
+        {
+        }
+    }
+
+    public class RectTransform : Transform
+    {
+        public Vector2 sizeDelta = new Vector2(100f, 100f);
+    }
+
+    public class Behaviour : Component
+    {
+        public bool enabled = true;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken;
+        internal bool started;
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            return Engine.StartCoroutine(this, routine);
+        }
+    }
+}
