@@ -450,8 +450,9 @@ public class AIController : MonoBehaviour
             // Market cards sit in sorted order and each affordable card is bought greedily.
             if(player.money >= player.market.cards[i].data.cost)
             {
-                // Removing at i shifts the next card into slot i, which the ++i then skips.
+                // Removing at i shifts the next card into slot i, so i steps back to weigh it.
                 Card c = player.market.Remove(i);
+                --i;
                 player.deck.Add(c);
                 player.ChangeMoney(-c.data.cost);
                 // A fresh card is used for the merge check, and its level rises each time

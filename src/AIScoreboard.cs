@@ -160,8 +160,7 @@ public class AIScoreboard : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds +1 per win and -1 per loss for each card data. Its first appearance only registers it
-    /// at 0, so that game is not counted.
+    /// Adds +1 per win and -1 per loss for each card data, its first appearance included.
     /// </summary>
     public void CollectCardScore(Deck<Card> winner, Deck<Card> loser)
     {
@@ -174,7 +173,7 @@ public class AIScoreboard : MonoBehaviour
 
             if(cardScores.ContainsKey(winner.cards[i].data) == false)
             {
-                cardScores.Add(winner.cards[i].data, 0);
+                cardScores.Add(winner.cards[i].data, 1);
             }
             else
             {
@@ -191,7 +190,7 @@ public class AIScoreboard : MonoBehaviour
 
             if(cardScores.ContainsKey(loser.cards[i].data) == false)
             {
-                cardScores.Add(loser.cards[i].data, 0);
+                cardScores.Add(loser.cards[i].data, -1);
             }
             else
             {

@@ -62,8 +62,8 @@ public class Card : IShuffleable
 
         if(boost.magic > 0 || boost.manaGeneration > 0)
         {
-            // Integer division makes mana generation count only in whole steps of 20.
-            float manaRegenBonus = 1f + (boost.manaGeneration / 20);
+            // Each 20 mana generation adds 1 to the factor, pro rata: 10 adds 0.5.
+            float manaRegenBonus = 1f + (boost.manaGeneration / 20f);
             multiplier *= ((1f + (boost.magic / 100f))* manaRegenBonus) + ((float)boost.shieldPierce / 650.0f);
         }
 
@@ -104,14 +104,13 @@ public class Card : IShuffleable
 
         if(boost.defense > 0)
         {
-            // Integer division makes this ratio truncate, often to 1. Example: 60 over 40 gives 1,
-            // not 1.5.
-            multiplier *= Mathf.Max(20, 100 - data.defense[level-1]) / Mathf.Max(20, 100 - data.defense[level-1] - boost.defense);
+            // Ratio of damage taken before and after the boost. Example: 60 over 40 gives 1.5.
+            multiplier *= (float)Mathf.Max(20, 100 - data.defense[level-1]) / Mathf.Max(20, 100 - data.defense[level-1] - boost.defense);
         }
 
         if(boost.shield > 0)
         {
-            multiplier *= Mathf.Max(20, 100 - data.shield[level-1]) / Mathf.Max(20, 100 - data.shield[level-1] - boost.shield);
+            multiplier *= (float)Mathf.Max(20, 100 - data.shield[level-1]) / Mathf.Max(20, 100 - data.shield[level-1] - boost.shield);
         }
         
         return multiplier;

@@ -66,9 +66,9 @@ public class DeckPool {
     }
 
     public void ReturnCard(Card card) {
-        // A merged card gives back every copy it was built from: level 2 is 3 copies plus the one,
-        // counted as 4 here; level 3 returns 9, any other level 1.
-        int cardAmount = card.level == 3 ? 9 : card.level == 2 ? 4 : 1;
+        // A merged card gives back every copy it was built from: level 2 returns 3, level 3
+        // returns 9, any other level 1.
+        int cardAmount = card.level == 3 ? 9 : card.level == 2 ? 3 : 1;
         switch (card.data.cost) {
             case 1:
                 AddMultipleCards(cardAmount, card.data, star1);
@@ -98,7 +98,10 @@ public class DeckPool {
 
     public void ReturnCard(List<Card> cards) {
         for (int i = 0; i < cards.Count; i++) {
-            ReturnCard(cards[i]);
+            // A human's hand and market keep empty slots, which hold no copies.
+            if (cards[i] != null) {
+                ReturnCard(cards[i]);
+            }
         }
     }
 

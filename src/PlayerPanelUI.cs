@@ -59,9 +59,8 @@ public class PlayerPanelUI : MonoBehaviour
 
       for (int i = 0; i < player.deck.Count; i++) {
          if (player.deck.cards[i] == null) {
-            // A null slot ends the whole method, so the hand, items, streak and preferences are
-            // not refreshed past an empty deck slot.
-            return;
+            // An empty deck slot is passed over.
+            continue;
          }
 
          Transform newCard = Instantiate(characterTemplate, deckParent);
@@ -76,8 +75,8 @@ public class PlayerPanelUI : MonoBehaviour
 
       for (int i = 0; i < player.hand.Count; i++) {
          if (player.hand.cards[i] == null) {
-            // As with the deck, a null hand slot returns early and skips everything below.
-            return;
+            // As with the deck, an empty hand slot is passed over.
+            continue;
          }
 
          Transform newHandCard = Instantiate(characterTemplate, handParent);

@@ -24,7 +24,7 @@ public class SpellBleed : SpellBase
                     // Heal reduction is set before the damage, and only when the shield did not
                     // block.
                     enemies[i].healReduction = true;
-                    enemies[i].TakeDamage(damage, animate);
+                    enemies[i].TakeDamage(currentDamage, animate);
 
                     if (animate)
                     {
