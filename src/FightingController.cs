@@ -78,6 +78,7 @@ public class FightingController : MonoBehaviour
         playerLeft = player1;
         playerRight = player2;
         SetupDecks(player1.deck.cards, player1.inventory.cards, player2.deck.cards, player2.inventory.cards);
+        ResetScene();
         StartCoroutine(OuterFightLoop());
     }
 
@@ -92,6 +93,7 @@ public class FightingController : MonoBehaviour
         playerLeft = player1;
         playerRight = player2;
         SetupDecks(player1.deck.cards, player1.inventory.cards, player2.deck.cards, player2.inventory.cards);
+        ResetScene();
         SetupTestFighters(testBoost, leftFirst);
         StartCoroutine(OuterFightLoop());
     }
@@ -701,6 +703,11 @@ public class FightingController : MonoBehaviour
         }
 
         resultScreen.CalculateResults(playerLeft, playerRight, leftWon, winnerShuffle, animate);
+        if (aIScoreboard)
+        {
+            aIScoreboard.CollectSynergyScore(leftWon ? playerLeft.deck : playerRight.deck, leftWon ? playerRight.deck : playerLeft.deck);
+            aIScoreboard.CollectCardScore(leftWon ? playerLeft.deck : playerRight.deck, leftWon ? playerRight.deck : playerLeft.deck);
+        }
         if (animate)
         {
             animator.leftPlayerHealth.text = playerLeft.health.ToString();

@@ -14,6 +14,7 @@ public class ItemController : MonoBehaviour
     public static OnDraftHover draftHover;
 
     public LibraryDeck library;
+    public AIController aiController;
     public GameObject sceneObject;
     public Player currentPlayer;
 
@@ -211,6 +212,10 @@ public class ItemController : MonoBehaviour
         // Decrementing moves GetActiveDraft onto the other deck, so the second pick comes from the
         // list not chosen first.
         canDraft--;
+        if (canDraft == 0)
+        {
+            aiController.AI_UpdateItems(true, 1);
+        }
         Deck<DraftItem> activeDeck = GetActiveDraft();
         draftTitle.SetActive(canDraft > 0);
         deckButton.SetActive(canDraft <= 0);

@@ -46,9 +46,9 @@ public class LibraryDeck : MonoBehaviour
         for (int i = 0; i < 5; i++)
         {
             randomIndex -= (levelDistribution[level-1, i]);
-            // Uses <= 0, so a roll of 0 always gives cost 1 and a roll equal to a running total
-            // stays at the lower cost.
-            if (randomIndex <= 0)
+            // Uses < 0, so a roll equal to a running total moves on to the next cost: at level 3,
+            // rolls 0 to 74 give cost 1, as levelDistribution says.
+            if (randomIndex < 0)
             {
                 return GetCostCard(i + 1);
             }
@@ -105,7 +105,13 @@ public class LibraryDeck : MonoBehaviour
             market.ResetDeck();
         }
 
-        // Starts at the current count, so a locked market that is already full gets no new cards.
+        // A locked market's empty slots, left by bought cards, are filled in place first.
+        while (market.cards.Contains(null))
+        {
+            market.AddNull(new Card(1, GetCardFromLevel(playerLevel)));
+        }
+
+        // Then cards are appended from the current count up to MARKET_SIZE.
         for (int i = market.Count; i < MARKET_SIZE; i++)
         {
             market.Add(new Card(1, GetCardFromLevel(playerLevel)));

@@ -67,6 +67,9 @@ public class PlayerController : MonoBehaviour {
 
          players.Add(player);
       }
+      if (!players.Exists(x => x.ID == PLAYER_ID)) {
+         aIScoreboard.SetupPlayers(players);
+      }
 
       CreatePlayerList(players);
       continueButton.SetActive(true);
