@@ -46,23 +46,20 @@ namespace UnityEngine
             loading = true;
         }
 
-        /// <summary>Wakes every active object built since BeginLoad; Start follows on the next frame.</summary>
+        /// <summary>Wakes the behaviours of the active objects built since BeginLoad in the order they were added; Start follows on the next frame in the same order.</summary>
         public static void EndLoad()
         {
             loading = false;
-            foreach (GameObject go in objects.ToArray())
+            List<MonoBehaviour> sleeping = new List<MonoBehaviour>();
+            foreach (GameObject go in objects)
             {
                 if (!go.destroyed && go.activeInHierarchy)
                 {
-                    foreach (Component c in go.components.ToArray())
-                    {
-                        if (c is MonoBehaviour mb && !mb.awoken)
-                        {
-                            Awake(mb);
-                        }
-                    }
+                    sleeping.AddRange(go.components.FindAll(c => c is MonoBehaviour mb && !mb.awoken).ConvertAll(c => (MonoBehaviour)c));
                 }
             }
+            sleeping.Sort((a, b) => a.order.CompareTo(b.order));
+            sleeping.ForEach(Awake);
         }
 
         internal static void Awake(MonoBehaviour mb)

@@ -406,6 +406,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
+        internal readonly long order = Engine.NextOrder();
         internal bool awoken;
         internal bool started;
 
