@@ -283,9 +283,10 @@ public class FightingController : MonoBehaviour
                 Debug.Log("Poison damage: " + activeFighter.poison);
                 activeFighter.TakeDamage(activeFighter.poison, animate);
             }
-            if (activeFighter.stun > 0)
+            if (activeFighter.stun > 0 && activeFighter.IsAlive())
             {
-                // A stunned fighter loses its action and one stun count.
+                // A stunned fighter loses its action and one stun count; one that poison has killed
+                // is replaced below.
                 activeFighter.SetStun(activeFighter.stun - 1, animate);
             }
             else
