@@ -33,7 +33,7 @@ public static class TestScene
     public static string Run(string command)
     {
         string screen = Host.Run(command);
-        Assert.Empty(Engine.exceptions);
+        Assert.True(Engine.exceptions.Count == 0, string.Join("\n", Engine.exceptions));
         return screen;
     }
 

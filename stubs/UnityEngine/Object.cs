@@ -329,6 +329,10 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
+            if (p == _parent)
+            {
+                return;
+            }
             Vector3 world = position;
             bool wasActive = gameObject.activeInHierarchy;
             if (_parent != null)
