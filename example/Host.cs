@@ -17,8 +17,7 @@ public static class Host
     const int MAX_FRAMES = 200000;
     static GameObject pressed;
 
-    public const string HELP =
-        "click A | dclick A | hover A | drag A B | press A | moveto B | release | wait N | show | help | quit";
+    const string HELP = "click A | dclick A | hover A | drag A B | press A | moveto B | release | show | quit";
 
     public static void Start(string scene = "Menu")
     {
@@ -47,9 +46,7 @@ public static class Host
                 case "press": Press(Find(words[1])); return Frames(2);
                 case "moveto": MoveTo(Find(words[1])); return Frames(2);
                 case "release": Release(); break;
-                case "wait": Engine.RunUntilIdle(int.Parse(words[1]), int.Parse(words[1])); break;
                 case "quit": Application.Quit(); return "";
-                case "help": return HELP + "\n";
                 case "show": break;
                 default: return "unknown command: " + words[0] + "\n" + HELP + "\n";
             }

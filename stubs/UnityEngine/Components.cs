@@ -42,14 +42,11 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Plays no particles; it counts the times it was played.</summary>
+    /// <summary>Nothing is drawn, so playing shows nothing.</summary>
     public class ParticleSystem : Component
     {
-        public int playCount;
-
         public void Play()
         {
-            playCount++;
         }
     }
 
@@ -78,14 +75,12 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
-        public virtual Bounds bounds => new Bounds(transform.position + offset, Vector3.zero);
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1f, 1f);
-        public override Bounds bounds => new Bounds(transform.position + offset, size);
+        public Bounds bounds => new Bounds(transform.position, size);
     }
 
     public struct RaycastHit2D

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's player loop, which can't be had here: object lifetimes, the
 // Awake/Start/Update messages, coroutines, destroys at the end of the frame and scene loading.
-// A host program builds a scene's objects between BeginLoad and EndLoad and calls Tick for each
-// frame.
+// A host program gives it a scene builder, loads a scene with LoadNow and calls Tick for each frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,7 +11,7 @@ namespace UnityEngine
     public static class Engine
     {
         /// <summary>Game time each frame advances.</summary>
-        public static float frameStep = 1f / 30f;
+        const float frameStep = 1f / 30f;
         /// <summary>Builds the named scene's objects; SceneManager.LoadScene asks it.</summary>
         public static Action<string> sceneBuilder;
         public static bool quitRequested;
@@ -41,13 +40,8 @@ namespace UnityEngine
         /// <summary>The live objects, in the order they were made.</summary>
         public static IReadOnlyList<GameObject> Objects => objects;
 
-        public static void BeginLoad()
-        {
-            loading = true;
-        }
-
-        /// <summary>Wakes the behaviours of the active objects built since BeginLoad in the order they were added; Start follows on the next frame in the same order.</summary>
-        public static void EndLoad()
+        /// <summary>Wakes the behaviours of the active objects the scene built in the order they were added; Start follows on the next frame in the same order.</summary>
+        static void EndLoad()
         {
             loading = false;
             List<MonoBehaviour> sleeping = new List<MonoBehaviour>();
@@ -89,7 +83,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message, public or private, if the behaviour's class has it.</summary>
-        public static bool Call(MonoBehaviour mb, string name, object arg = null)
+        internal static bool Call(MonoBehaviour mb, string name, object arg = null)
         {
             Type type = mb.GetType();
             string key = type.FullName + ":" + name + (arg == null ? "" : ":1");
@@ -297,7 +291,7 @@ namespace UnityEngine
             destroyQueue.Clear();
             startQueue.Clear();
             behaviours.Clear();
-            BeginLoad();
+            loading = true;
             sceneBuilder?.Invoke(scene);
             EndLoad();
         }

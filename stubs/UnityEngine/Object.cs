@@ -107,28 +107,20 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
+        /// <summary>With typeof(RectTransform) among the types, the object gets a RectTransform.</summary>
         public GameObject(string name, params Type[] types)
         {
             this.name = name;
             order = Engine.NextOrder();
-            bool rect = Array.Exists(types, t => t == typeof(RectTransform));
-            _transform = rect ? new RectTransform() : new Transform();
+            _transform = Array.IndexOf(types, typeof(RectTransform)) >= 0 ? new RectTransform() : new Transform();
             _transform.gameObject = this;
             components.Add(_transform);
             Engine.Register(this);
-            foreach (Type t in types)
-            {
-                if (t != typeof(RectTransform) && t != typeof(Transform))
-                {
-                    AddComponent(t);
-                }
-            }
         }
 
         public Transform transform => _transform;
         public bool activeSelf => _active;
         public bool activeInHierarchy => _active && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy);
-        public GameObject gameObject => this;
 
         public void SetActive(bool value)
         {
@@ -150,31 +142,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                if (type == _transform.GetType())
-                {
-                    return _transform;
-                }
-                // A RectTransform takes the place of the plain Transform, keeping its place in the tree.
-                Transform old = _transform;
-                Transform t = (Transform)Activator.CreateInstance(type, true);
-                t.gameObject = this;
-                t.localPosition = old.localPosition;
-                t.children.AddRange(old.children);
-                foreach (Transform c in t.children)
-                {
-                    c._parent = t;
-                }
-                t._parent = old._parent;
-                if (old._parent != null)
-                {
-                    old._parent.children[old._parent.children.IndexOf(old)] = t;
-                }
-                components[components.IndexOf(old)] = t;
-                _transform = t;
-                return t;
-            }
             Component c2 = (Component)Activator.CreateInstance(type, true);
             c2.gameObject = this;
             components.Add(c2);
@@ -208,18 +175,6 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                {
-                    return c;
-                }
-            }
-            return null;
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -293,10 +248,8 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => _gameObject.SendMessage(methodName, value);
     }
 
     public class Transform : Component
