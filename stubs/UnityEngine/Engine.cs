@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop, which can't be had here: object lifetimes, the
 // Awake/Start/Update messages, coroutines, destroys at the end of the frame and scene loading.
-// A host program gives it a scene builder, loads a scene with LoadNow and calls Tick for each frame.
+// A host program gives it a scene builder, loads a scene with LoadNow and calls RunUntilIdle, which
+// runs frames (Tick) until nothing is pending.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -83,17 +84,17 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message, public or private, if the behaviour's class has it.</summary>
-        internal static bool Call(MonoBehaviour mb, string name, object arg = null)
+        internal static bool Call(MonoBehaviour mb, string name)
         {
             Type type = mb.GetType();
-            string key = type.FullName + ":" + name + (arg == null ? "" : ":1");
+            string key = type.FullName + ":" + name;
             if (!methods.TryGetValue(key, out MethodInfo method))
             {
                 for (Type t = type; t != null && method == null; t = t.BaseType)
                 {
                     foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (m.Name == name && m.GetParameters().Length == (arg == null ? 0 : 1))
+                        if (m.Name == name && m.GetParameters().Length == 0)
                         {
                             method = m;
                             break;
@@ -108,7 +109,7 @@ namespace UnityEngine
             }
             try
             {
-                method.Invoke(mb, arg == null ? null : new[] { arg });
+                method.Invoke(mb, null);
             }
             catch (TargetInvocationException e)
             {
@@ -117,7 +118,8 @@ namespace UnityEngine
             return true;
         }
 
-        static void LogException(Exception e)
+        /// <summary>Logs an exception to standard error and keeps it, as the engine logs what a handler throws.</summary>
+        public static void LogException(Exception e)
         {
             exceptions.Add(e);
             Console.Error.WriteLine(e);
@@ -316,18 +318,10 @@ namespace UnityEngine
                 }
                 DestroyTree(go);
             }
-            else if (obj is Transform t)
-            {
-                DestroyNow(t.gameObject);
-            }
             else if (obj is Component c)
             {
                 c.gameObject.components.Remove(c);
                 DestroyComponent(c);
-            }
-            else
-            {
-                obj.destroyed = true;
             }
         }
 
@@ -354,7 +348,7 @@ namespace UnityEngine
             c.destroyed = true;
         }
 
-        internal static T Clone<T>(T original, Transform parent, Vector3? position, bool worldPositionStays) where T : Object
+        internal static T Clone<T>(T original, Transform parent, Vector3? position) where T : Object
         {
             GameObject source = original is GameObject g ? g : ((Component)(Object)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
@@ -377,10 +371,6 @@ namespace UnityEngine
             if (position.HasValue)
             {
                 copy._transform.position = position.Value;
-            }
-            else if (worldPositionStays)
-            {
-                copy._transform.position = source._transform.position;
             }
             AwakeTree(copy);
             return (T)map[original];

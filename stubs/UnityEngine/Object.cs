@@ -54,29 +54,19 @@ namespace UnityEngine
             return name;
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Engine.Clone(original, null, null, false);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return Engine.Clone(original, parent, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return Engine.Clone(original, parent, null, worldPositionStays);
+            return Engine.Clone(original, parent, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Engine.Clone(original, null, position, true);
+            return Engine.Clone(original, null, position);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return Engine.Clone(original, parent, position, true);
+            return Engine.Clone(original, parent, position);
         }
 
         /// <summary>Takes effect at the end of the frame, or after delay seconds of game time.</summary>
@@ -104,8 +94,6 @@ namespace UnityEngine
         internal bool _active = true;
         internal long order;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>With typeof(RectTransform) among the types, the object gets a RectTransform.</summary>
         public GameObject(string name, params Type[] types)
@@ -177,23 +165,23 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default(T);
         }
 
-        /// <summary>Depth first, this object first, skipping inactive objects unless asked.</summary>
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        /// <summary>Depth first, this object first, skipping inactive objects.</summary>
+        public T[] GetComponentsInChildren<T>()
         {
             List<T> found = new List<T>();
-            Collect(found, includeInactive);
+            Collect(found);
             return found.ToArray();
         }
 
-        void Collect<T>(List<T> found, bool includeInactive)
+        void Collect<T>(List<T> found)
         {
-            if (!includeInactive && !_active)
+            if (!_active)
             {
                 return;
             }
@@ -206,18 +194,18 @@ namespace UnityEngine
             }
             foreach (Transform child in _transform.children)
             {
-                child.gameObject.Collect(found, includeInactive);
+                child.gameObject.Collect(found);
             }
         }
 
         /// <summary>Calls the named method, public or private, on every component that has it.</summary>
-        public void SendMessage(string methodName, object value = null)
+        public void SendMessage(string methodName)
         {
             foreach (Component c in components.ToArray())
             {
                 if (c is MonoBehaviour mb && !c.destroyed)
                 {
-                    Engine.Call(mb, methodName, value);
+                    Engine.Call(mb, methodName);
                 }
             }
         }
@@ -233,23 +221,15 @@ namespace UnityEngine
             internal set => _gameObject = value;
         }
 
-        public override string name
-        {
-            get => _gameObject.name;
-            set => _gameObject.name = value;
-        }
+        public override string name => _gameObject.name;
 
         public Transform transform => _gameObject._transform;
 
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
+        public string tag => _gameObject.tag;
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
     }
 
     public class Transform : Component
@@ -258,11 +238,7 @@ namespace UnityEngine
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
 
-        public Transform parent
-        {
-            get => _parent;
-            set => SetParent(value, true);
-        }
+        public Transform parent => _parent;
 
         /// <summary>The parent's position plus localPosition.</summary>
         public Vector3 position
