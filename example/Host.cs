@@ -77,7 +77,7 @@ public static class Host
         {
             foreach (IPointerClickHandler handler in handlers)
             {
-                handler.OnPointerClick(new PointerEventData { button = PointerEventData.InputButton.Left, position = go.transform.position });
+                Send(() => handler.OnPointerClick(new PointerEventData { button = PointerEventData.InputButton.Left, position = go.transform.position }));
             }
             return;
         }
@@ -91,7 +91,7 @@ public static class Host
         go.SendMessage("OnMouseEnter");
         foreach (IPointerEnterHandler handler in go.GetComponents<IPointerEnterHandler>())
         {
-            handler.OnPointerEnter(new PointerEventData { position = go.transform.position });
+            Send(() => handler.OnPointerEnter(new PointerEventData { position = go.transform.position }));
         }
     }
 
@@ -153,12 +153,25 @@ public static class Host
         LayOut(list);
         Vector2 point = target.transform.position + new Vector3(target.transform == list ? 1000f : -50f, 0f);
         PointerEventData data = new PointerEventData { position = go.transform.position };
-        ((IBeginDragHandler)ui).OnBeginDrag(data);
+        Send(() => ((IBeginDragHandler)ui).OnBeginDrag(data));
         data.position = point;
-        ((IDragHandler)ui).OnDrag(data);
-        ((IPointerEnterHandler)list.GetComponent<IDropHandler>()).OnPointerEnter(data);
-        list.GetComponent<IDropHandler>().OnDrop(data);
-        ((IEndDragHandler)ui).OnEndDrag(data);
+        Send(() => ((IDragHandler)ui).OnDrag(data));
+        Send(() => ((IPointerEnterHandler)list.GetComponent<IDropHandler>()).OnPointerEnter(data));
+        Send(() => list.GetComponent<IDropHandler>().OnDrop(data));
+        Send(() => ((IEndDragHandler)ui).OnEndDrag(data));
+    }
+
+    /// <summary>Calls a handler as the engine's event system does: what it throws is logged, and the game goes on.</summary>
+    static void Send(Action call)
+    {
+        try
+        {
+            call();
+        }
+        catch (Exception e)
+        {
+            Engine.LogException(e);
+        }
     }
 
     static bool OnCard(Transform t)

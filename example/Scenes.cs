@@ -283,6 +283,7 @@ public static class Scenes
         odds.roll3 = columns[3];
         odds.roll4 = columns[4];
         odds.roll5 = columns[5];
+        Btn("CloseOdds", odds.panel.transform, () => odds.panel.SetActive(false));
 
         Btn("Reroll", screen, dc.Reroll);
         dc.levelButton = Btn("Level", screen, dc.Levelup);

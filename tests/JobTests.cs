@@ -236,6 +236,7 @@ public class JobTests
         Assert.Contains("OddsRow1/level: Level 3", screen);
         Assert.Contains("OddsRow1/cost1: 75%", screen);
         Assert.Contains("OddsRow1/cost2: 25%", screen);
+        Assert.DoesNotContain("OddsRow", TestScene.Run("click CloseOdds"));
         screen = TestScene.Run("click Lock");
         Assert.Contains("Locked: MARKET LOCKED", screen);
         market = new List<Card>(human.market.cards);
@@ -439,6 +440,10 @@ public class JobTests
         Assert.NotNull(Scenes.playerController);
         Game.players.FindAll(p => p.ID != 0).ForEach(p => p.health = 0);
         Game.GoToMainScene();
+        // Restart is for computer-only games: what it throws is logged and the victory screen stays.
+        Assert.Contains("VictoryText: 1th place", Host.Run("click Restart"));
+        Assert.Single(Engine.exceptions);
+        Engine.exceptions.Clear();
         string screen = TestScene.Run("click Menu");
         Assert.Contains("Title: CARD AUTO-BATTLER", screen);
         Assert.False(Game);
