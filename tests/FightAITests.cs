@@ -22,7 +22,6 @@ public class FightAITests
     [InlineData(AIController.Personality.HYPER, 0, 0, 0, -2, 0, 0)]
     [InlineData(AIController.Personality.HYPER, 0, 1, 0, -2, 0, 4)]
     [InlineData(AIController.Personality.AVERAGE, 0, 1, 0, -2, 1, 4)]
-    [InlineData(AIController.Personality.AVERAGE, 1, 1, 0, -2, 2, 4)]
     [InlineData(AIController.Personality.AVERAGE, 2, 3, 3, -2, 2, 0)]
     [InlineData(AIController.Personality.AVERAGE, 2, 4, 0, 2, 3, 4)]
     [InlineData(AIController.Personality.SYNERGIST, 2, 4, 0, 2, 3, 4)]

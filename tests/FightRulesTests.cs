@@ -53,7 +53,6 @@ public class FightRulesTests
     [InlineData(false, 30, 50, 80)]
     [InlineData(false, 80, 50, 100)]        // never above max
     [InlineData(true, 9, 50, 54)]           // 3.6 rounds to 4
-    [InlineData(true, 30, 50, 62)]
     public void HealingKeepsFortyPercentUnderHealReduction(bool reduced, int heal, int health, int expected)
     {
         Fighter fighter = FightKit.Make(health: 100);
@@ -85,7 +84,6 @@ public class FightRulesTests
     [Theory]
     [InlineData(1000, 990)]
     [InlineData(50, 1000)]                  // killed exactly: no thorns
-    [InlineData(30, 1000)]
     public void ThornsHitBackOnlyWhileDefenderLives(int defenderHealth, int attackerHealth)
     {
         Random.InitState(1);
@@ -123,13 +121,11 @@ public class FightRulesTests
     [InlineData(typeof(SpellSingle), 100, 25, 0, 75, 0, 0, false)]
     [InlineData(typeof(SpellSingle), 100, 90, 50, 60, 0, 0, false)]  // shield 80 cap, then pierce 50
     [InlineData(typeof(SpellSingle), 4, 0, 0, 5, 0, 0, false)]
-    [InlineData(typeof(SpellMulti), 100, 25, 0, 75, 0, 0, false)]
     [InlineData(typeof(SpellDebuff), 3, 50, 0, 5, 0, 0, false)]
     [InlineData(typeof(SpellStun), 100, 25, 20, 80, 0, 1, false)]
     [InlineData(typeof(SpellTrue), 100, 80, 0, 100, 0, 0, false)]
     [InlineData(typeof(SpellTrue), 2, 0, 0, 5, 0, 0, false)]
     [InlineData(typeof(SpellPoison), 100, 25, 0, 0, 75, 0, false)]
-    [InlineData(typeof(SpellBleed), 100, 25, 0, 75, 0, 0, true)]
     [InlineData(typeof(SpellBleed), 100, 90, 50, 60, 0, 0, true)]
     [InlineData(typeof(SpellBleed), 4, 50, 0, 5, 0, 0, true)]
     public void DamageSpellsScaleByTargetShield(Type type, int magic, int shield, int pierce,

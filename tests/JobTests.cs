@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -44,6 +45,20 @@ public class JobTests
         object pool = typeof(LibraryDeck).GetField("deckPool", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scenes.library);
         var list = (List<CardData>)typeof(DeckPool).GetField("star" + data.cost, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pool);
         return list.FindAll(c => c == data).Count;
+    }
+
+    /// <summary>Copies of the card data in the pool and in every player's lineup, hand and market.</summary>
+    static int AllCopies(CardData data)
+    {
+        int copies = PoolCopies(data);
+        foreach (Player p in Game.players)
+        {
+            foreach (Card c in p.deck.cards.Concat(p.hand.cards).Concat(p.market.cards))
+            {
+                copies += c != null && c.data == data ? (c.level == 1 ? 1 : c.level == 2 ? 3 : 9) : 0;
+            }
+        }
+        return copies;
     }
 
     [Fact]
@@ -115,6 +130,7 @@ public class JobTests
     public void Job04_ItemDraftAroundTheHuman()
     {
         TestScene.Game(0);
+        TestScene.Human.inventory.Add(new Item(TestScene.Item("Sword")));
         Game.round = 3;
         TestScene.Run("click Continue");
         ItemController items = Scenes.itemController;
@@ -132,13 +148,15 @@ public class JobTests
         Assert.Equal(1, items.itemDraft1.Count);
         Assert.Equal(1, items.itemDraft2.Count);
         Assert.True(Shown("ToMarket"));
-        if (TestScene.Human.inventory.Count > 0)
-        {
-            TestScene.Run("click DraftItems/OwnedItem");
-            Assert.False(Shown("Pick"));
-        }
+        TestScene.Run("click DraftItems/OwnedItem");
+        Assert.False(Shown("Pick"));
+        // A card offer nobody picked goes back to the pool when the screen is left.
+        Card leftover = new Card(1, Scenes.library.GetCostCard(2));
+        items.itemDraft1.cards[0] = new DraftItem { card = leftover };
+        int copies = AllCopies(leftover.data);
         TestScene.Run("click ToMarket");
         Assert.True(Scenes.deckController.sceneObject.activeSelf);
+        Assert.Equal(copies + 1, AllCopies(leftover.data));
     }
 
     [Fact]
@@ -154,9 +172,20 @@ public class JobTests
         Card second = human.market.cards[1];
         string screen = TestScene.Run("drag Market/MarketSlot.1/MarketCard BuyZone");
         Assert.Contains("Hand/HandSlot." + human.hand.cards.IndexOf(second) + "/Card: card " + second.data.cardName, screen);
+        Card third = human.market.cards[2];
         human.money = 0;
         TestScene.Run("dclick Market/MarketSlot.2/MarketCard");
-        Assert.NotNull(human.market.cards[2]);
+        Assert.Same(third, human.market.cards[2]);
+        human.money = third.data.cost;
+        TestScene.Run("dclick Market/MarketSlot.2/MarketCard");
+        Assert.Equal(0, human.money);
+        Assert.Contains(third, human.hand.cards);
+        // A full hand refuses the buy and keeps the money.
+        while (human.hand.AddNull(new Card(1, TestScene.Data("Squire"))) >= 0) { }
+        human.money = 10;
+        TestScene.Run("dclick Market/MarketSlot.3/MarketCard");
+        Assert.Equal(10, human.money);
+        Assert.NotNull(human.market.cards[3]);
     }
 
     [Fact]
@@ -206,8 +235,11 @@ public class JobTests
     [Fact]
     public void Job08_SellingPaysAndReturnsCopies()
     {
-        Player human = ToMarket();
-        Card card = human.hand.cards[0];
+        TestScene.Game(0);
+        Player human = TestScene.Human;
+        Card card = human.hand.cards[0] = new Card(2, TestScene.Data("Knight"));
+        Game.round = 1;
+        TestScene.Run("click Continue");
         int money = human.money, copies = PoolCopies(card.data);
         TestScene.Run("press Hand/HandSlot.0/Card");
         string screen = TestScene.Run("moveto SellZone");
@@ -215,7 +247,7 @@ public class JobTests
         screen = TestScene.Run("release");
         Assert.Equal(money + card.SellValue(), human.money);
         Assert.Null(human.hand.cards[0]);
-        Assert.Equal(copies + 1, PoolCopies(card.data));
+        Assert.Equal(copies + 3, PoolCopies(card.data));
         Assert.DoesNotContain("Hand/HandSlot.0/Card", screen);
     }
 
@@ -223,6 +255,10 @@ public class JobTests
     public void Job09_RerollLevelLockAndOdds()
     {
         Player human = ToMarket();
+        human.money = 2;
+        TestScene.Run("click Level");
+        Assert.Equal(2, human.money);
+        Assert.Equal(2, human.level);
         human.money = 20;
         List<Card> market = new List<Card>(human.market.cards);
         TestScene.Run("click Reroll");
@@ -300,7 +336,11 @@ public class JobTests
     public void Job12_TheHumansFightIsAnimatedAndSettled()
     {
         Player human = ToMarket();
-        human.inventory.Add(new Item(TestScene.Item("Sword")));
+        Item sword = new Item(TestScene.Item("Sword"));
+        human.inventory.Add(sword);
+        CardData knight = TestScene.Data("Knight");
+        human.deck.cards[0] = new Card(1, knight);
+        human.deck.cards[1] = new Card(1, TestScene.Data("Squire"));
         TestScene.Run("click Fight");
         Player other = Game.players.Find(p => p.playerName == Scenes.fightingController.animator.rightPlayerName.text);
         int humanHealth = human.health, otherHealth = other.health;
@@ -308,6 +348,11 @@ public class JobTests
         int start = Engine.frameCount;
         string screen = TestScene.Run("click Fight");
         Assert.True(Engine.frameCount - start > 60);
+        // Both fighters carry the team's synergy boost; one of them the player's item.
+        FightingController fight = Scenes.fightingController;
+        int boost = Scenes.data.synergyLibrary.teamBoosts[(int)knight.team].boost[0].boost.damage;
+        Assert.Equal(new[] { boost, boost }, new[] { fight.leftTop.synergyBoost.damage, fight.leftBot.synergyBoost.damage });
+        Assert.True(fight.leftTop.items.Contains(sword) || fight.leftBot.items.Contains(sword));
         Assert.Contains("resLeftName: Player", screen);
         int loss = human.health < humanHealth ? humanHealth - human.health : otherHealth - other.health;
         Assert.True(loss > 0);
@@ -327,6 +372,13 @@ public class JobTests
         Assert.Equal(4, players.FindAll(p => p.winSteak == -1).Count);
         Assert.True(players.FindAll(p => p.winSteak == -1).TrueForAll(p => p.health < 50));
         Assert.True(players.FindAll(p => p.winSteak == 1).TrueForAll(p => p.health == 50));
+        // With seven left, the odd player out fights a ghost with health 0 in the last fight.
+        players[0].health = 0;
+        Game.GoToMainScene();
+        TestScene.Run("click Continue");
+        Player ghost = (Player)typeof(FightingController).GetField("playerRight", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Scenes.aiFightingControllers[3]);
+        Assert.Equal("GHOST", ghost.playerName);
+        Assert.True(ghost.health <= 0);
     }
 
     [Fact]
@@ -383,11 +435,6 @@ public class JobTests
         Assert.Equal(7, Game.players.Count);
         Assert.Equal(copies + 3, PoolCopies(knight));
         Assert.Equal("8th place.\nToo bad", Game.victoryText.text);
-
-        TestScene.Game(0);
-        Game.players.FindAll(p => p.ID != 0).ForEach(p => p.health = 0);
-        Game.GoToMainScene();
-        Assert.Equal("1th place!\nAmazing!", Game.victoryText.text);
         Assert.True(Game.victoryScreen.activeSelf);
     }
 
@@ -436,16 +483,18 @@ public class JobTests
     public void Job19_ScenesAndQuit()
     {
         TestScene.Menu();
-        TestScene.Run("click Play");
-        Assert.NotNull(Scenes.playerController);
+        string screen = TestScene.Run("click Play");
+        Assert.Contains("RoundText: ROUND:  1", screen);
+        Assert.DoesNotContain("Title: ", screen);
         Game.players.FindAll(p => p.ID != 0).ForEach(p => p.health = 0);
         Game.GoToMainScene();
         // Restart is for computer-only games: what it throws is logged and the victory screen stays.
         Assert.Contains("VictoryText: 1th place", Host.Run("click Restart"));
         Assert.Single(Engine.exceptions);
         Engine.exceptions.Clear();
-        string screen = TestScene.Run("click Menu");
+        screen = TestScene.Run("click Menu");
         Assert.Contains("Title: CARD AUTO-BATTLER", screen);
+        Assert.DoesNotContain("RoundText", screen);
         Assert.False(Game);
         TestScene.Run("click Exit");
         Assert.True(Engine.quitRequested);
@@ -459,10 +508,13 @@ public class JobTests
         left.deck.Add(new Card(1, TestScene.Data("Knight")));
         right.deck.Add(new Card(1, TestScene.Data("Mage")));
         FightingController fight = Scenes.aiFightingControllers[0];
+        UnityEngine.Random.InitState(1);
         fight.Test_Setup(left, right, new Boost(), true);
         Engine.RunUntilIdle();
         Assert.Empty(Engine.exceptions);
-        Assert.True(left.testScore > 0);
+        // 2704 from its attacks and spells, scaled by the health it ended at: 1 - 64 / (5000 * 11).
+        Assert.Equal(-64, fight.leftTop.health);
+        Assert.Equal(2701, left.testScore);
         Assert.False(fight.leftTop.IsAlive());
         Assert.Equal(fight.rightTop.maxHealth, fight.rightTop.health);
         Assert.False(fight.leftBot.IsAlive());

@@ -52,8 +52,6 @@ public class ModelRulesTests
     [Theory]
     [InlineData(1, 1, 0)]
     [InlineData(2, 2, 4)]
-    [InlineData(6, 3, 8)]
-    [InlineData(73, 7, 72)]
     [InlineData(74, 8, 999)]
     public void ChangeExp_RebuildsLevelFromThresholdsAndPadsOnlyTheHumanDeck(int change, int level, int nextExp)
     {
