@@ -285,6 +285,7 @@ public class DeckController : MonoBehaviour {
         } else {
             returnCard = currentPlayer.deck.cards[cardIndex];
             currentPlayer.deck.cards[cardIndex] = null;
+            synergy.UpdateSynergy(currentPlayer.deck, false);
         }
         library.ReturnCard(returnCard); // make sure card is returned at its full worth
         // Money uses the card's sell value while the pool regains the copies it represents.

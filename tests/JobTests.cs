@@ -238,6 +238,7 @@ public class JobTests
         TestScene.Game(0);
         Player human = TestScene.Human;
         Card card = human.hand.cards[0] = new Card(2, TestScene.Data("Knight"));
+        human.deck.cards[0] = new Card(1, TestScene.Data("Squire"));
         Game.round = 1;
         TestScene.Run("click Continue");
         int money = human.money, copies = PoolCopies(card.data);
@@ -249,6 +250,10 @@ public class JobTests
         Assert.Null(human.hand.cards[0]);
         Assert.Equal(copies + 3, PoolCopies(card.data));
         Assert.DoesNotContain("Hand/HandSlot.0/Card", screen);
+        // A lineup card sold takes its synergy entry with it.
+        screen = TestScene.Run("drag Lineup/LineupSlot.0/Card SellZone");
+        Assert.Null(human.deck.cards[0]);
+        Assert.DoesNotContain("SynergyEntry", screen);
     }
 
     [Fact]
