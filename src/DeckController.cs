@@ -222,6 +222,10 @@ public class DeckController : MonoBehaviour {
     }
 
     private void BuyDropZone(Transform original, int startIndex, int insertIndex) {
+        // Only a market card (1000 to 1003) is bought; a lineup or hand card is ignored.
+        if (startIndex < 1000) {
+            return;
+        }
         BuyCard(startIndex - 1000);
     }
 
@@ -230,6 +234,10 @@ public class DeckController : MonoBehaviour {
     /// to the dragged card's start slot.
     /// </summary>
     private void CardDropZone(Transform original, int startIndex, int insertIndex) {
+        // A market card is only bought through the buy zone, so a drop on a slot is ignored.
+        if (startIndex >= 1000) {
+            return;
+        }
         Transform drop = insertIndex >= 100 ? handCards[insertIndex - 100] : deckCards[insertIndex];
         Transform nextCard;
         // Read before the data swap, since the target slot is overwritten first.
