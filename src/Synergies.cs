@@ -173,13 +173,14 @@ public class SynergyLibrary : ScriptableObject
             for (int j = 0; j < retVal.Count; j++)
             {
                 // The else means that a synergy entry matching the team is never checked for the
-                // school.
-                if (retVal[j].team == cards[i].data.team)
+                // school. A NONE team or school matches no entry, as school entries hold team NONE
+                // and team entries school NONE.
+                if (retVal[j].team == cards[i].data.team && cards[i].data.team != Team.NONE)
                 {
                     retVal[j].count++;
                     added1 = true;
                 }
-                else if (retVal[j].school == cards[i].data.school)
+                else if (retVal[j].school == cards[i].data.school && cards[i].data.school != School.NONE)
                 {
                     retVal[j].count++;
                     added2 = true;

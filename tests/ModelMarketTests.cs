@@ -140,6 +140,13 @@ public class ModelMarketTests
     {
         List<Card> cards = Cards("Knight", "Knight", null, "Monk", "Squire", "Bard");
         cards.Add(new Card(2, Model.Data("Knight")));
+        // A card with no school counts for its team alone, one with no team for its school alone.
+        CardData noSchool = ScriptableObject.CreateInstance<CardData>();
+        noSchool.team = Team.GREEN;
+        CardData noTeam = ScriptableObject.CreateInstance<CardData>();
+        noTeam.school = School.ICE;
+        cards.Add(new Card(1, noSchool));
+        cards.Add(new Card(1, noTeam));
 
         List<Synergy> synergies = Model.Game.synergyLibrary.GetSynergies(cards);
 
@@ -148,7 +155,7 @@ public class ModelMarketTests
         Synergy green = synergies.Single(s => s.team == Team.GREEN);
         Assert.Equal((3, (int)Synergy.SynergyColor.SILVER), (red.count, red.colorIndex));
         Assert.Equal((2, (int)Synergy.SynergyColor.BRONZE), (fire.count, fire.colorIndex));
-        Assert.Equal((1, -1), (green.count, green.colorIndex));
+        Assert.Equal((2, (int)Synergy.SynergyColor.BRONZE), (green.count, green.colorIndex));
         Assert.Same(red, synergies[0]);
     }
 
