@@ -387,13 +387,18 @@ public class FightingController : MonoBehaviour
                 }
                 turns++;
                 // The counter resets after logging, so a stuck fight logs an error every 500 turns
-                // and goes on. In test mode it only goes on counting.
+                // and goes on. In test mode it only goes on counting. An unanimated fight never
+                // waits, so a stuck one gives up the frame here and goes on in the next.
                 if (turns > 500)
                 {
                     if (!testMode)
                     {
                         turns = 0;
                         Debug.LogError("Fight took over 500 turns to complete!");
+                    }
+                    if (!animate)
+                    {
+                        yield return null;
                     }
                 }
             }

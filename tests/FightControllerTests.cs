@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -52,6 +53,28 @@ public class FightControllerTests
         Assert.Equal(0, fight.leftBot.health);
         Assert.Equal(0, fight.rightBot.health);
         Assert.Equal("Squire", fight.leftTop.cardData.data.cardName);
+    }
+
+    [Fact]
+    public void StalemateComputerFightGivesUpTheFrame()
+    {
+        TestScene.Game(-1);
+        List<Player> ai = Computers();
+        FightingController fight = Scenes.aiFightingControllers[0];
+        // Each fighter heals fully at every turn, so neither side can die.
+        ItemData regeneration = ScriptableObject.CreateInstance<ItemData>();
+        regeneration.healthRegeneration = 10000;
+        GiveDeck(ai[0], 1, "Squire");
+        GiveDeck(ai[1], 1, "Squire");
+        ai[0].inventory.Add(new Item(regeneration));
+        ai[1].inventory.Add(new Item(regeneration));
+
+        // A fight that never gave up the frame would never return here.
+        Assert.True(Task.Run(() => fight.AI_Setup(ai[0], ai[1])).Wait(5000));
+        Engine.RunUntilIdle(10, 10);
+
+        Assert.Empty(Engine.exceptions);
+        Assert.True(fight.running);
     }
 
     [Theory]
