@@ -408,13 +408,22 @@ public class JobTests
     [Fact]
     public void Job15_PlayerListAndPanel()
     {
+        // At the start the human's lineup and hand are empty slots, which the panel passes over to
+        // show the rest in place of the computer player's shown before.
+        TestScene.Game(0);
+        TestScene.Run("click PlayerList/PlayerEntry." + Game.players.FindIndex(p => p.ID != 0));
+        TestScene.Run("click Close");
+        string screen = TestScene.Run("click PlayerList/PlayerEntry." + Game.players.IndexOf(TestScene.Human));
+        Assert.DoesNotContain("personality: ", screen);
+        Assert.False(Scenes.playerPanel.goodTeam.enabled);
+
         ToMarket();
         TestScene.Run("click Fight");
         TestScene.Run("click Fight");
         TestScene.Run("click Continue");
         int index = Game.players.FindIndex(p => p.ID != 0);
         Player ai = Game.players[index];
-        string screen = TestScene.Run("click PlayerList/PlayerEntry." + index);
+        screen = TestScene.Run("click PlayerList/PlayerEntry." + index);
         Assert.Contains("playerName: " + ai.playerName, screen);
         Assert.Contains("HP: " + ai.health, screen);
         Assert.Contains("personality: " + ai.personality, screen);
