@@ -248,7 +248,7 @@ public class AIScoreboard : MonoBehaviour
             // Below 50% the colour shifts from red toward white, above 50% from white toward
             // green. Example: 0.75 is halfway from white to green.
             uiImages[0].color = 
-                preferences[i].percentWin == 0 ? 
+                preferences[i].wins + preferences[i].losses == 0 ? 
                     Color.grey : 
                     preferences[i].percentWin < 0.5f ? 
                         Color.Lerp(Color.red, Color.white, preferences[i].percentWin*2) :

@@ -406,7 +406,8 @@ public class DeckController : MonoBehaviour {
         for (int i = 0; i < 3; i++) {
             if (i == 0) {
                 mergeCards[i].card.level++;
-                position = Vector3.zero;
+                mergeCards[i].SetCard(mergeCards[i].card, true);
+                position = mergeCards[i].transform.position;
             } else {
                 mergeCards[i].Merge(position);
                 mergeCards[i].gameObject.SetActive(false);

@@ -99,7 +99,7 @@ public class Timeline : MonoBehaviour
 
     int InitiativeSort(Fighter x, Fighter y)
     {
-        // Sign gives -1, 0 or 1 without the truncation a direct float-to-int cast would cause.
-        return (int)Mathf.Sign(x.initiative - y.initiative);
+        // CompareTo gives -1, 0 or 1 without the truncation a direct float-to-int cast would cause.
+        return x.initiative.CompareTo(y.initiative);
     }
 }
