@@ -21,7 +21,7 @@ public static class Scenes
     public static FightingController fightingController;
     public static FightingController[] aiFightingControllers;
     public static AIController aiController;
-    public static AIScoreboard aIScoreboard;
+    public static AIScoreboard aiScoreboard;
     public static PlayerPanelUI playerPanel;
     public static LibraryDeck library;
     public static HelpMeController help;
@@ -103,7 +103,7 @@ public static class Scenes
 
         // Scoreboard of computer-only games.
         GameObject board = Obj("Scoreboard", root.transform);
-        AIScoreboard sb = aIScoreboard = board.AddComponent<AIScoreboard>();
+        AIScoreboard sb = aiScoreboard = board.AddComponent<AIScoreboard>();
         sb.iconLibrary = icons;
         sb.synergyLibrary = synergies;
         sb.gameNumberText = Label("Games", board.transform);
@@ -161,7 +161,7 @@ public static class Scenes
         pc.itemController = itemController;
         pc.deckController = deckController;
         pc.aiController = aiController;
-        pc.aIScoreboard = sb;
+        pc.aiScoreboard = sb;
         pc.roundText = Label("RoundText", main.transform);
         pc.continueButton = Btn("Continue", main.transform, pc.ContinueGame).gameObject;
         pc.autoButton = Btn("Auto", main.transform, pc.StartAutoBattle).gameObject;
@@ -364,7 +364,7 @@ public static class Scenes
         GameObject go = Obj(name, parent);
         FightingController fc = go.AddComponent<FightingController>();
         fc.synergyLibrary = data.synergyLibrary;
-        fc.aIScoreboard = aIScoreboard;
+        fc.aiScoreboard = aiScoreboard;
         fc.timeline = go.AddComponent<Timeline>();
         FightingAnimator animator = fc.animator = go.AddComponent<FightingAnimator>();
         animator.sceneObject = Obj(name + "Screen", go.transform);

@@ -39,14 +39,14 @@ public class FightResultScreen : MonoBehaviour
         if (leftWon)
         {
             playerRight.ChangeHealth(-loss);
-            playerLeft.ChangeWinSteak(1);
-            playerRight.ChangeWinSteak(-1);
+            playerLeft.ChangeWinStreak(1);
+            playerRight.ChangeWinStreak(-1);
         }
         else
         {
             playerLeft.ChangeHealth(loss);
-            playerLeft.ChangeWinSteak(-1);
-            playerRight.ChangeWinSteak(1);
+            playerLeft.ChangeWinStreak(-1);
+            playerRight.ChangeWinStreak(1);
         }
 
         playerLeft.ChangeMoney(GetStreakMoney(playerLeft));
@@ -84,11 +84,11 @@ public class FightResultScreen : MonoBehaviour
     /// </summary>
     int GetStreakMoney(Player player)
     {
-        if (player.winSteak > 0)
+        if (player.winStreak > 0)
         {
             return 1;
         }
-        return Mathf.Max(0, -(player.winSteak) - 1);
+        return Mathf.Max(0, -(player.winStreak) - 1);
     }
 
     void ShowUI(Player playerLeft, Player playerRight, int damage)
@@ -102,12 +102,12 @@ public class FightResultScreen : MonoBehaviour
         resRightHealthIcon.enabled = false;
         
 
-        resLeftStreakCount.text = Mathf.Abs(playerLeft.winSteak).ToString();
-        resLeftStreakIcon.sprite = playerLeft.winSteak > 0 ? winStreakIcon : loseStreakIcon;
+        resLeftStreakCount.text = Mathf.Abs(playerLeft.winStreak).ToString();
+        resLeftStreakIcon.sprite = playerLeft.winStreak > 0 ? winStreakIcon : loseStreakIcon;
         resLeftStreakMoney.text = "+ " + GetStreakMoney(playerLeft);
 
-        resRightStreakCount.text = Mathf.Abs(playerRight.winSteak).ToString();
-        resRightStreakIcon.sprite = playerRight.winSteak > 0 ? winStreakIcon : loseStreakIcon;
+        resRightStreakCount.text = Mathf.Abs(playerRight.winStreak).ToString();
+        resRightStreakIcon.sprite = playerRight.winStreak > 0 ? winStreakIcon : loseStreakIcon;
         resRightStreakMoney.text = "+ " + GetStreakMoney(playerRight);
 
         // A loss of zero falls to the else branch and shows "- 0" on the left.

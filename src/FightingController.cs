@@ -17,7 +17,7 @@ public class FightingController : MonoBehaviour
     public SynergyLibrary synergyLibrary;
     public Timeline timeline;
     public FightResultScreen resultScreen;
-    public AIScoreboard aIScoreboard;
+    public AIScoreboard aiScoreboard;
 
     [Header("Left side")]
     public Fighter leftTop;
@@ -709,10 +709,10 @@ public class FightingController : MonoBehaviour
         }
 
         resultScreen.CalculateResults(playerLeft, playerRight, leftWon, winnerShuffle, animate);
-        if (aIScoreboard)
+        if (aiScoreboard)
         {
-            aIScoreboard.CollectSynergyScore(leftWon ? playerLeft.deck : playerRight.deck, leftWon ? playerRight.deck : playerLeft.deck);
-            aIScoreboard.CollectCardScore(leftWon ? playerLeft.deck : playerRight.deck, leftWon ? playerRight.deck : playerLeft.deck);
+            aiScoreboard.CollectSynergyScore(leftWon ? playerLeft.deck : playerRight.deck, leftWon ? playerRight.deck : playerLeft.deck);
+            aiScoreboard.CollectCardScore(leftWon ? playerLeft.deck : playerRight.deck, leftWon ? playerRight.deck : playerLeft.deck);
         }
         if (animate)
         {

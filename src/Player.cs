@@ -17,7 +17,7 @@ public class Player
     public int exp;
     public int nextExp;
     public int level;
-    public int winSteak;
+    public int winStreak;
 
     /// <summary>
     /// Experience thresholds for levels 2 to 8; 999 caps level at 8 in practice.
@@ -148,16 +148,16 @@ public class Player
     /// <summary>
     /// A streak in the other direction restarts at change; e.g. -3 then +1 gives 1, not -2.
     /// </summary>
-    public void ChangeWinSteak(int change)
+    public void ChangeWinStreak(int change)
     {
         if (change > 0)
         {
-            winSteak = winSteak <= 0 ? change : winSteak + change;
+            winStreak = winStreak <= 0 ? change : winStreak + change;
             return;
         }
         else if (change < 0)
         {
-            winSteak = winSteak >= 0 ? change : winSteak + change;
+            winStreak = winStreak >= 0 ? change : winStreak + change;
         }
     }
 

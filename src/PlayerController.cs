@@ -32,7 +32,7 @@ public class PlayerController : MonoBehaviour {
 
    [Header("Player list")]
    public TemplateRecycler playerTemplateList;
-   public AIScoreboard aIScoreboard;
+   public AIScoreboard aiScoreboard;
 
    [Header("Victory screen")]
    public GameObject victoryScreen;
@@ -58,9 +58,9 @@ public class PlayerController : MonoBehaviour {
 
             // With a human present the AI scoreboard is destroyed, so RestartAutoBattle, which
             // uses it, only works when no seat is human.
-            Destroy(aIScoreboard.gameNumberText.gameObject);
-            Destroy(aIScoreboard.preferenceList.gameObject);
-            Destroy(aIScoreboard.gameObject);
+            Destroy(aiScoreboard.gameNumberText.gameObject);
+            Destroy(aiScoreboard.preferenceList.gameObject);
+            Destroy(aiScoreboard.gameObject);
          } else {
             player = new Player(i, "AI " + i);
          }
@@ -68,7 +68,7 @@ public class PlayerController : MonoBehaviour {
          players.Add(player);
       }
       if (!players.Exists(x => x.ID == PLAYER_ID)) {
-         aIScoreboard.SetupPlayers(players);
+         aiScoreboard.SetupPlayers(players);
       }
 
       CreatePlayerList(players);
@@ -361,7 +361,7 @@ public class PlayerController : MonoBehaviour {
       players.AddRange(graveyard);
       graveyard.Clear();
 
-      aIScoreboard.CollectScore(players);
+      aiScoreboard.CollectScore(players);
       round = 0;
       for (int i = 0; i < players.Count; i++) {
          players[i].ResetScore();
@@ -373,10 +373,10 @@ public class PlayerController : MonoBehaviour {
 
       // Auto battles repeat until the scoreboard reaches AI_ROUNDS games, and then card scores are
       // shown.
-      if (aIScoreboard.totalRounds >= AI_ROUNDS) {
-         aIScoreboard.ShowCardScore();
+      if (aiScoreboard.totalRounds >= AI_ROUNDS) {
+         aiScoreboard.ShowCardScore();
       } else {
-         Debug.Log("Time for game " + aIScoreboard.totalRounds);
+         Debug.Log("Time for game " + aiScoreboard.totalRounds);
          StartAutoBattle();
       }
    }

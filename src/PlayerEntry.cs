@@ -28,7 +28,7 @@ public class PlayerEntry : MonoBehaviour {
       this.nameText.text = player.playerName;
       this.healthText.text = player.health.ToString();
       this.levelText.text = "Level: " + player.level.ToString();
-      this.winStreakFire.enabled = player.winSteak >= 3;
+      this.winStreakFire.enabled = player.winStreak >= 3;
 
       // A TEACHER synergy is skipped, but only one entry is skipped, so two TEACHER entries in a
       // row would still show the second one.

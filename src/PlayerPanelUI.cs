@@ -95,19 +95,19 @@ public class PlayerPanelUI : MonoBehaviour
          children.Add(newItem);
       }
 
-      // A positive winSteak is a win streak and a negative one a loss streak, shown by its
+      // A positive winStreak is a win streak and a negative one a loss streak, shown by its
       // absolute value.
-      if (player.winSteak == 0) {
+      if (player.winStreak == 0) {
          winStreakImage.enabled = false;
          winStreakCount.text = "";
-      } else if (player.winSteak > 0) {
+      } else if (player.winStreak > 0) {
          winStreakImage.sprite = winStreakIcon;
          winStreakImage.enabled = true;
-         winStreakCount.text = player.winSteak.ToString();
+         winStreakCount.text = player.winStreak.ToString();
       } else {
          winStreakImage.sprite = loseStreakIcon;
          winStreakImage.enabled = true;
-         winStreakCount.text = Mathf.Abs(player.winSteak).ToString();
+         winStreakCount.text = Mathf.Abs(player.winStreak).ToString();
       }
 
       // Personality and preference icons are hidden for the human seat.

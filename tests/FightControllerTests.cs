@@ -98,14 +98,14 @@ public class FightControllerTests
         {
             var scores = (Dictionary<CardData, int>)typeof(AIScoreboard)
                 .GetField("cardScores", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(Scenes.aIScoreboard);
+                .GetValue(Scenes.aiScoreboard);
             Assert.Equal(1, scores[TestScene.Data("Champion")]);
             Assert.Equal(1, scores[TestScene.Data("Phoenix")]);
             Assert.Equal(-1, scores[TestScene.Data("Squire")]);
         }
         else
         {
-            Assert.False(Scenes.aIScoreboard);
+            Assert.False(Scenes.aiScoreboard);
         }
     }
 }

@@ -373,10 +373,10 @@ public class JobTests
         TestScene.Game(-1);
         TestScene.Run("click Continue");
         List<Player> players = Game.players;
-        Assert.Equal(4, players.FindAll(p => p.winSteak == 1).Count);
-        Assert.Equal(4, players.FindAll(p => p.winSteak == -1).Count);
-        Assert.True(players.FindAll(p => p.winSteak == -1).TrueForAll(p => p.health < 50));
-        Assert.True(players.FindAll(p => p.winSteak == 1).TrueForAll(p => p.health == 50));
+        Assert.Equal(4, players.FindAll(p => p.winStreak == 1).Count);
+        Assert.Equal(4, players.FindAll(p => p.winStreak == -1).Count);
+        Assert.True(players.FindAll(p => p.winStreak == -1).TrueForAll(p => p.health < 50));
+        Assert.True(players.FindAll(p => p.winStreak == 1).TrueForAll(p => p.health == 50));
         // With seven left, the odd player out fights a ghost with health 0 in the last fight.
         players[0].health = 0;
         Game.GoToMainScene();
@@ -427,7 +427,7 @@ public class JobTests
         Assert.Contains("playerName: " + ai.playerName, screen);
         Assert.Contains("HP: " + ai.health, screen);
         Assert.Contains("personality: " + ai.personality, screen);
-        Assert.Equal(System.Math.Abs(ai.winSteak).ToString(), Text("Panel/winStreakCount"));
+        Assert.Equal(System.Math.Abs(ai.winStreak).ToString(), Text("Panel/winStreakCount"));
         Assert.Equal(ai.deck.cards.FindAll(c => c != null).Count, Scenes.playerPanel.deckParent.childCount);
         Assert.Equal(ai.inventory.Count, Scenes.playerPanel.itemParent.childCount);
         Assert.True(Scenes.playerPanel.goodTeam.enabled);
@@ -461,17 +461,17 @@ public class JobTests
         screen = TestScene.Run("click Auto");
         Assert.Contains("VictoryText: AI has won", screen);
         Assert.Single(Game.players);
-        while (Scenes.aIScoreboard.totalRounds < 100)
+        while (Scenes.aiScoreboard.totalRounds < 100)
         {
             screen = TestScene.Run("click Restart");
         }
         Assert.Contains("Games: Games: 100", screen);
         Assert.Contains("ScorePlayers/ScorePlayer.0/score: ", screen);
         Assert.Contains("Preferences/Preference.0/rate: ", screen);
-        Assert.True(Scenes.aIScoreboard.cardScorePanel.activeSelf);
+        Assert.True(Scenes.aiScoreboard.cardScorePanel.activeSelf);
         Assert.Contains("CardScoreList/CardScore.0/score: ", screen);
         float points = 0;
-        Transform rows = Scenes.aIScoreboard.playerTexts.transform;
+        Transform rows = Scenes.aiScoreboard.playerTexts.transform;
         for (int i = 0; i < rows.childCount; i++)
         {
             points += float.Parse(rows.GetChild(i).GetChild(1).GetComponent<Text>().text);

@@ -71,7 +71,7 @@ public class ModelRulesTests
     }
 
     [Fact]
-    public void ChangeWinSteak_RestartsWhenTheDirectionChanges()
+    public void ChangeWinStreak_RestartsWhenTheDirectionChanges()
     {
         Player player = new Player(1, "AI 1");
         int[] changes = { 1, 1, -1, -1, -1, 1, 0 };
@@ -79,8 +79,8 @@ public class ModelRulesTests
 
         for (int i = 0; i < changes.Length; i++)
         {
-            player.ChangeWinSteak(changes[i]);
-            Assert.Equal(streaks[i], player.winSteak);
+            player.ChangeWinStreak(changes[i]);
+            Assert.Equal(streaks[i], player.winStreak);
         }
     }
 

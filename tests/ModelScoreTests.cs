@@ -143,7 +143,7 @@ public class ModelScoreTests
     public void CollectScore_GivesEightPointsToFirstDownToOneAndSorts()
     {
         TestScene.Game(-1);
-        AIScoreboard board = Scenes.aIScoreboard;
+        AIScoreboard board = Scenes.aiScoreboard;
         List<Player> players = new List<Player>(Scenes.playerController.players);
         board.SetupPlayers(players);
         players.Reverse();
@@ -162,7 +162,7 @@ public class ModelScoreTests
     public void CollectCardScore_CountsEveryWinAndLossFromTheFirstAppearance()
     {
         TestScene.Game(-1);
-        AIScoreboard board = Scenes.aIScoreboard;
+        AIScoreboard board = Scenes.aiScoreboard;
         Card knight = new Card(1, Model.Data("Knight"));
         Card archer = new Card(1, Model.Data("Archer"));
         Card mage = new Card(1, Model.Data("Mage"));
@@ -187,8 +187,8 @@ public class ModelScoreTests
         int leftStreak, int rightStreak, int leftHealth, int rightHealth, int leftMoney, int rightMoney)
     {
         TestScene.Game(0);
-        Player left = new Player(1, "AI 1") { level = 4, winSteak = leftStreak };
-        Player right = new Player(2, "AI 2") { level = 4, winSteak = rightStreak };
+        Player left = new Player(1, "AI 1") { level = 4, winStreak = leftStreak };
+        Player right = new Player(2, "AI 2") { level = 4, winStreak = rightStreak };
         (leftWon ? left : right).health = winnerHealth;
         // Loss: level 4 gives 3, survivors (3 + 2 * 2) / 2 = 3 and (1 + 2) / 2 = 1; the item adds
         // nothing; 7 in all, halved to 3 when the winner has no health left.
@@ -201,6 +201,6 @@ public class ModelScoreTests
 
         Assert.Equal((leftHealth, rightHealth), (left.health, right.health));
         Assert.Equal((leftMoney, rightMoney), (left.money, right.money));
-        Assert.Equal(leftWon ? (1, rightStreak - 1) : (-1, 1), (left.winSteak, right.winSteak));
+        Assert.Equal(leftWon ? (1, rightStreak - 1) : (-1, 1), (left.winStreak, right.winStreak));
     }
 }
