@@ -241,7 +241,7 @@ public class DeckController : MonoBehaviour {
         Transform drop = insertIndex >= 100 ? handCards[insertIndex - 100] : deckCards[insertIndex];
         Transform nextCard;
         // Read before the data swap, since the target slot is overwritten first.
-        Card tempCard = insertIndex >= 100 ? currentPlayer.hand.cards[insertIndex - 100] : currentPlayer.deck.cards[insertIndex];
+        Card targetCard = insertIndex >= 100 ? currentPlayer.hand.cards[insertIndex - 100] : currentPlayer.deck.cards[insertIndex];
 
         if (drop.childCount > 0) {
             nextCard = drop.GetChild(0);
@@ -253,20 +253,20 @@ public class DeckController : MonoBehaviour {
         // reparented.
         drop.DetachChildren();
 
-        Card temp = startIndex >= 100 ? currentPlayer.hand.cards[startIndex - 100] : currentPlayer.deck.cards[startIndex];
+        Card draggedCard = startIndex >= 100 ? currentPlayer.hand.cards[startIndex - 100] : currentPlayer.deck.cards[startIndex];
 
         if (insertIndex >= 100) {
-            currentPlayer.hand.cards[insertIndex - 100] = temp;
+            currentPlayer.hand.cards[insertIndex - 100] = draggedCard;
         } else {
-            currentPlayer.deck.cards[insertIndex] = temp;
+            currentPlayer.deck.cards[insertIndex] = draggedCard;
         }
 
         original.SetParent(drop);
 
         if (startIndex >= 100) {
-            currentPlayer.hand.cards[startIndex - 100] = tempCard;
+            currentPlayer.hand.cards[startIndex - 100] = targetCard;
         } else {
-            currentPlayer.deck.cards[startIndex] = tempCard;
+            currentPlayer.deck.cards[startIndex] = targetCard;
         }
 
         if (nextCard) {

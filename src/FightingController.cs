@@ -607,7 +607,7 @@ public class FightingController : MonoBehaviour
         return true;
     }
 
-    void DrawNextFighter(Fighter fighter, SynergyUI player, Deck<IShuffleable> shuffle, Boost testBoost = null)
+    void DrawNextFighter(Fighter fighter, SynergyUI synergy, Deck<IShuffleable> shuffle, Boost testBoost = null)
     {
         Card card = null;
         List<Item> items = new List<Item>();
@@ -650,7 +650,7 @@ public class FightingController : MonoBehaviour
         while (card == null);
         if (!testMode)
         {
-            Boost synergyBoost = player.RetrieveBoost(card.data.team, card.data.school);
+            Boost synergyBoost = synergy.RetrieveBoost(card.data.team, card.data.school);
             fighter.SetCard(card, items, synergyBoost, animate, testMode);
         }
         else

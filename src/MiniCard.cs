@@ -67,10 +67,10 @@ public class MiniCard : MonoBehaviour
         DeckController.cardHover?.Invoke(card, useBoost);
     }
 
-    public void SetCard(Card cardy, bool useBoost)
+    public void SetCard(Card source, bool useBoost)
     {
         // Copies level and data so later merges on the source card do not change the icon.
-        card = new Card(cardy.level, cardy.data);
+        card = new Card(source.level, source.data);
         this.useBoost = useBoost;
 
         cost.text = card.data.cost.ToString();

@@ -212,27 +212,27 @@ public class Player
     {
         float prefBonus = personality == AIController.Personality.SYNERGIST ? 1 : 0.2f;
 
-        float temp = 1;
+        float bonus = 1;
         
         if (data.team == goodTeam)
         {
-            temp += prefBonus;
+            bonus += prefBonus;
         }
         else if (data.team == badTeam)
         {
-            temp -= prefBonus;
+            bonus -= prefBonus;
         }
 
         if (data.school == goodSchool)
         {
-            temp += prefBonus;
+            bonus += prefBonus;
         }
         else if (data.school == badSchool)
         {
-            temp -= prefBonus;
+            bonus -= prefBonus;
         }
 
-        return temp;
+        return bonus;
     }
 
     /// <summary>
@@ -292,42 +292,42 @@ public class Player
             {
                 if (cardsInHand.Count > 0)
                 {
-                    int temp = cardsInHand[cardsInHand.Count - 1];
+                    int index = cardsInHand[cardsInHand.Count - 1];
                     cardsInHand.RemoveAt(cardsInHand.Count - 1);
 
                     if (i == 2)
                     {
-                        hand.cards[temp].level += 1;
+                        hand.cards[index].level += 1;
                     }
                     else if (ID == PlayerController.PLAYER_ID)
                     {
                         // For the human player, slots are nulled instead of removed so that
                         // indices and board positions stay stable.
-                        hand.cards[temp] = null;
+                        hand.cards[index] = null;
                     }
                     else
                     {
-                        hand.Remove(temp);
+                        hand.Remove(index);
                     }
                 }
                 else if (cardsInDeck.Count > 0)
                 {
-                    int temp = cardsInDeck[cardsInDeck.Count - 1];
+                    int index = cardsInDeck[cardsInDeck.Count - 1];
                     cardsInDeck.RemoveAt(cardsInDeck.Count - 1);
 
                     if (i == 2)
                     {
-                        deck.cards[temp].level += 1;
+                        deck.cards[index].level += 1;
                     }
                     else if (ID == PlayerController.PLAYER_ID)
                     {
-                        deck.cards[temp] = null;
+                        deck.cards[index] = null;
                     }
                     else
                     {
                         // Removing by index shifts later entries, so later indices in the list
                         // taken earlier may no longer point at the same cards.
-                        deck.Remove(temp);
+                        deck.Remove(index);
                     }
                 }
                 else

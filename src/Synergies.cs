@@ -69,13 +69,13 @@ public class SynergyLibrary : ScriptableObject
                 {
                     // Counts synergies whose colour is 0, meaning the lowest tier, across the
                     // whole deck.
-                    int blue = 0;
+                    int bronze = 0;
 
                     for (int j = 0; j < synergies.Count; j++)
                     {
                         if (synergies[j].colorIndex == 0)
                         {
-                            blue++;
+                            bronze++;
                         }
                     }
 
@@ -84,7 +84,7 @@ public class SynergyLibrary : ScriptableObject
                     boost.AddBoost(GetBoost(synergies[i].school, synergies[i].count, teamSize));
                     // Teacher's boost grows with the number of lowest-tier synergies; with none it
                     // multiplies by zero.
-                    boost.MultiplyBoost(blue);
+                    boost.MultiplyBoost(bronze);
 
                     // Add
                     retVal.AddBoost(boost);
@@ -167,8 +167,8 @@ public class SynergyLibrary : ScriptableObject
 
             checkCards.Add(cards[i].data);
 
-            bool added1 = false;
-            bool added2 = false;
+            bool addedToTeam = false;
+            bool addedToSchool = false;
 
             for (int j = 0; j < retVal.Count; j++)
             {
@@ -178,24 +178,24 @@ public class SynergyLibrary : ScriptableObject
                 if (retVal[j].team == cards[i].data.team && cards[i].data.team != Team.NONE)
                 {
                     retVal[j].count++;
-                    added1 = true;
+                    addedToTeam = true;
                 }
                 else if (retVal[j].school == cards[i].data.school && cards[i].data.school != School.NONE)
                 {
                     retVal[j].count++;
-                    added2 = true;
+                    addedToSchool = true;
                 }
             }
 
             // Each distinct card adds to or creates one team synergy and one school synergy,
             // including entries for NONE.
-            if (!added1)
+            if (!addedToTeam)
             {
                 Synergy synergy = new Synergy() {team = cards[i].data.team, count = 1};
                 retVal.Add(synergy);
             }
 
-            if (!added2)
+            if (!addedToSchool)
             {
                 Synergy synergy = new Synergy() {school = cards[i].data.school, count = 1};
                 retVal.Add(synergy);

@@ -60,32 +60,32 @@ public class SynergyUI : MonoBehaviour
     {
         ClearList(testMode);
 
-        List<Synergy> cards = synergyLibrary.GetSynergies(deck.cards);
+        List<Synergy> synergies = synergyLibrary.GetSynergies(deck.cards);
 
-        for (int i = 0; i < cards.Count; i++)
+        for (int i = 0; i < synergies.Count; i++)
         {
             SynergyEntry entry = synergyTemplateList.CreateEntry<SynergyEntry>();
 
             entry.synergyUI = this;
             // Entries for NONE teams fall through to a school label, which may itself be NONE.
-            entry.synergyName.text = cards[i].team != Team.NONE ? cards[i].team.ToString() : cards[i].school.ToString();
-            entry.icon.sprite = cards[i].team != Team.NONE ? iconLibrary.GetTeam(cards[i].team) : iconLibrary.GetSchool(cards[i].school);
-            entry.count.text = cards[i].count.ToString();
+            entry.synergyName.text = synergies[i].team != Team.NONE ? synergies[i].team.ToString() : synergies[i].school.ToString();
+            entry.icon.sprite = synergies[i].team != Team.NONE ? iconLibrary.GetTeam(synergies[i].team) : iconLibrary.GetSchool(synergies[i].school);
+            entry.count.text = synergies[i].count.ToString();
 
             int bonusColorIndex = -1;
 
-            if (cards[i].team != Team.NONE)
+            if (synergies[i].team != Team.NONE)
             {
-                entry.team = cards[i].team;
-                var bestTeam = synergyLibrary.teamBoosts[(int)cards[i].team];
+                entry.team = synergies[i].team;
+                var bestTeam = synergyLibrary.teamBoosts[(int)synergies[i].team];
 
                 for (int j = bestTeam.boost.Count - 1; j >= 0; j--)
                 {
-                    if (bestTeam.boost[j].requirement <= cards[i].count)
+                    if (bestTeam.boost[j].requirement <= synergies[i].count)
                     {
                         // Records the tier colour on the synergy, which the count of unmet entries
                         // after the loop relies on.
-                        bonusColorIndex = (int)(cards[i].colorIndex = (int)bestTeam.boost[j].color);
+                        bonusColorIndex = (int)(synergies[i].colorIndex = (int)bestTeam.boost[j].color);
 
                         if (bestTeam.boost[j].global)
                         {
@@ -96,23 +96,23 @@ public class SynergyUI : MonoBehaviour
                         else
                         {
                             globalBoost.AddGlobalPartOnly(bestTeam.boost[j].boost);
-                            teamBoosts[(int)cards[i].team].AddBoost(bestTeam.boost[j].boost);
+                            teamBoosts[(int)synergies[i].team].AddBoost(bestTeam.boost[j].boost);
                         }
                         
                         break;
                     }
                 }
             }
-            else if (cards[i].school != School.NONE)
+            else if (synergies[i].school != School.NONE)
             {
-                entry.school = cards[i].school;
-                var bestSchool = synergyLibrary.schoolBoosts[(int)cards[i].school];
+                entry.school = synergies[i].school;
+                var bestSchool = synergyLibrary.schoolBoosts[(int)synergies[i].school];
 
                 for (int j = bestSchool.boost.Count - 1; j >= 0; j--)
                 {
-                    if (bestSchool.boost[j].requirement <= cards[i].count)
+                    if (bestSchool.boost[j].requirement <= synergies[i].count)
                     {
-                        bonusColorIndex = (int)(cards[i].colorIndex = (int)bestSchool.boost[j].color);
+                        bonusColorIndex = (int)(synergies[i].colorIndex = (int)bestSchool.boost[j].color);
 
                         if (bestSchool.boost[j].global)
                         {
@@ -121,7 +121,7 @@ public class SynergyUI : MonoBehaviour
                         else
                         {
                             globalBoost.AddGlobalPartOnly(bestSchool.boost[j].boost);
-                            schoolBoosts[(int)cards[i].school].AddBoost(bestSchool.boost[j].boost);
+                            schoolBoosts[(int)synergies[i].school].AddBoost(bestSchool.boost[j].boost);
                         }
 
                         break;
@@ -134,9 +134,9 @@ public class SynergyUI : MonoBehaviour
 
         var nullCount = 0;
 
-        for (int i = 0; i < cards.Count; i++)
+        for (int i = 0; i < synergies.Count; i++)
         {
-            if (cards[i].colorIndex == -1)
+            if (synergies[i].colorIndex == -1)
             {
                 nullCount++;
             }
