@@ -109,7 +109,7 @@ public class AIScoreboard : MonoBehaviour
             if(games != 0)
             {
                 // Entries with no games keep a 0 win rate, which the UI shows as grey.
-                preferences[i].percentWin = (float)preferences[i].wins / (float)games;
+                preferences[i].percentWin = (float)preferences[i].wins / games;
             }
         }
 

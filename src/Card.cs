@@ -32,7 +32,7 @@ public class Card : IShuffleable
             case 1:
                 return data.cost;
             case 2:
-                return data.cost << 1;
+                return data.cost * 2;
             case 3:
                 // Three stars sell for six times the cost, but two stars only double it.
                 return data.cost * 6;
@@ -64,7 +64,7 @@ public class Card : IShuffleable
         {
             // Each 20 mana generation adds 1 to the factor, pro rata: 10 adds 0.5.
             float manaRegenBonus = 1f + (boost.manaGeneration / 20f);
-            multiplier *= ((1f + (boost.magic / 100f))* manaRegenBonus) + ((float)boost.shieldPierce / 650.0f);
+            multiplier *= ((1f + (boost.magic / 100f))* manaRegenBonus) + (boost.shieldPierce / 650.0f);
         }
 
         if(boost.atkSpeed > 0)
@@ -122,7 +122,7 @@ public class Card : IShuffleable
 
         if(boost.mana > 0)
         {
-            flatBoost += (int)(((float)boost.mana / (float)data.maxMana) * (float)data.magic[level-1] * (1f + (boost.magic / 100f)) * 10f);
+            flatBoost += (int)(((float)boost.mana / data.maxMana) * data.magic[level-1] * (1f + (boost.magic / 100f)) * 10f);
         }
 
         // Duplicates get only the mana part; spawns, buffs and item disabling count once per team.

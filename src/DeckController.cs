@@ -339,8 +339,6 @@ public class DeckController : MonoBehaviour {
 
         currentPlayer.market.cards[index] = null;
         Transform templateCard = AddHandCard(card, insertIndex);
-        // Reads the last hand slot position, not the slot the card was placed in.
-        Vector3 handPosition = handTemplateList.GetItem(currentPlayer.hand.Count - 1).position;
         currentPlayer.ChangeMoney(-card.data.cost);
         statsUI.UpdateUI(currentPlayer);
 

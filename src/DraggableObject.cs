@@ -39,7 +39,6 @@ public class DraggableObject : MonoBehaviour {
 
         if (detectedDropZone != null) {
             Card card = GetComponent<MiniCard>().card;
-            DroppableObject drop = detectedDropZone.GetComponent<DroppableObject>();
             if (card != null) {
                 detectedDropZone.GetComponent<SpriteHorizontalLayoutGroup>()?.Refresh();
             }

@@ -89,7 +89,7 @@ public class FighterAnimation : MonoBehaviour
 		// Update health
 		int displayHealth = Mathf.Max(0, fighter.health);
 		// Negative health shows as zero; maxHealth must be non-zero or the fill ratio is invalid.
-		healthBar.fillAmount = (float)displayHealth / (float)fighter.maxHealth;
+		healthBar.fillAmount = (float)displayHealth / fighter.maxHealth;
 		healthText.text = displayHealth + "/" + fighter.maxHealth;
 
 		// Bleed

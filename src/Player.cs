@@ -163,7 +163,6 @@ public class Player
 
     public void AddDraftItem(DraftItem draft)
     {
-        int temp;
         switch (draft.contentType)
         {
             case DraftItem.Type.CARD:
@@ -171,8 +170,7 @@ public class Player
                 // card is refunded for its cost.
                 if (hand.Count >= 9)
                 {
-                    temp = hand.AddNull(new Card(draft.card.level, draft.card.data));
-                    if (temp == -1)
+                    if (hand.AddNull(new Card(draft.card.level, draft.card.data)) == -1)
                     {
                         ChangeMoney(draft.card.data.cost);
                         return;

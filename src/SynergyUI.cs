@@ -85,7 +85,7 @@ public class SynergyUI : MonoBehaviour
                     {
                         // Records the tier colour on the synergy, which the count of unmet entries
                         // after the loop relies on.
-                        bonusColorIndex = (int)(synergies[i].colorIndex = (int)bestTeam.boost[j].color);
+                        bonusColorIndex = synergies[i].colorIndex = (int)bestTeam.boost[j].color;
 
                         if (bestTeam.boost[j].global)
                         {
@@ -112,7 +112,7 @@ public class SynergyUI : MonoBehaviour
                 {
                     if (bestSchool.boost[j].requirement <= synergies[i].count)
                     {
-                        bonusColorIndex = (int)(synergies[i].colorIndex = (int)bestSchool.boost[j].color);
+                        bonusColorIndex = synergies[i].colorIndex = (int)bestSchool.boost[j].color;
 
                         if (bestSchool.boost[j].global)
                         {

@@ -8,14 +8,12 @@ public class TrailParticle : MonoBehaviour
 
     public void Setup(Vector3 endVector)
     {
-        float speed = duration;
-
         transform.LookAt(endVector);
-        transform.DOMove(endVector, speed);
+        transform.DOMove(endVector, duration);
 
         particles.Play();
 
         // The object is kept 0.5 s past the move so that the particles can finish.
-        Destroy(gameObject, speed + 0.5f);
+        Destroy(gameObject, duration + 0.5f);
     }
 }
