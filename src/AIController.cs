@@ -222,7 +222,7 @@ public class AIController : MonoBehaviour
         {
             // Needs level + 3 money: 3 for experience and the rest kept back before the 1-coin
             // reroll.
-            if(player.money < player.level + 3)
+            if(player.money < player.level + DeckController.LEVELUP_COST)
             {
                 return false;
             }
@@ -235,7 +235,7 @@ public class AIController : MonoBehaviour
             // Every third reroll also buys experience, so 3 extra money is required only on that
             // step. Example: rerollCount 2 at level 4 needs 7 money.
             int shiftCost = player.rerollCount % 3 == 2 ? 1 : 0;
-            if(player.money < player.level + 3 * shiftCost)
+            if(player.money < player.level + DeckController.LEVELUP_COST * shiftCost)
             {
                 return false;
             }
@@ -295,7 +295,7 @@ public class AIController : MonoBehaviour
 
     private void Reroll(Player player)
     {
-        player.ChangeMoney(-1);
+        player.ChangeMoney(-DeckController.REROLL_COST);
         library.FillMarket(player.market, player.level, false, true);
     }
 
@@ -308,8 +308,8 @@ public class AIController : MonoBehaviour
         {
             return;
         }
-        player.ChangeMoney(-3);
-        player.ChangeExp(4);
+        player.ChangeMoney(-DeckController.LEVELUP_COST);
+        player.ChangeExp(DeckController.LEVELUP_EXP_GAIN);
     }
 
     /// <summary>
@@ -517,7 +517,7 @@ public class AIController : MonoBehaviour
 
         team.Sort(ValueCards);
         // The hand holds at most 9 cards.
-        for(int i = 0; i < 9 && pos < team.Count; ++i, ++pos)
+        for(int i = 0; i < DeckController.HAND_SIZE && pos < team.Count; ++i, ++pos)
         {
             player.hand.Add(team[pos]);
         }

@@ -166,7 +166,7 @@ public class DeckController : MonoBehaviour {
         handParent.Refresh();
 
         marketTemplateList.Clear();
-        for (int i = 0; i < 4; i++) {
+        for (int i = 0; i < LibraryDeck.MARKET_SIZE; i++) {
             DroppableObject dropZone = marketTemplateList.CreateEntry<DroppableObject>();
             dropZone.Setup(1000 + i, ValidateDrop, MarketDropZone);
             marketCards.Add(dropZone.transform);

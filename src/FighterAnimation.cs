@@ -111,7 +111,7 @@ public class FighterAnimation : MonoBehaviour
 		// Create character
 		Transform t = Instantiate(characterPrefab, deckPanel.position, Quaternion.identity, transform);
 		t.GetComponent<SpriteRenderer>().sprite = sprite;
-		t.DOMove(characterPanel.position, 0.4f);
+		t.DOMove(characterPanel.position, CHAR_SPAWN_TIME);
 		// Tracked so ResetAnimation can destroy it and DieAnimation can fade it.
 		stuff.Add(t);
 	}

@@ -324,7 +324,7 @@ public class FightingController : MonoBehaviour
                     if (animate && !waited)
                     {
                         waited = true;
-                        yield return new WaitForSeconds(0.4f);
+                        yield return new WaitForSeconds(FighterAnimation.DEATH_TIME);
                     }
                     // A replacement draw makes the fighter animate its new card, so the turn waits
                     // for setupComplete before going on.
@@ -357,7 +357,7 @@ public class FightingController : MonoBehaviour
                         if (animate && !waited)
                         {
                             waited = true;
-                            yield return new WaitForSeconds(0.4f);
+                            yield return new WaitForSeconds(FighterAnimation.DEATH_TIME);
                         }
                         if (AddNewFighter(activeFighter.enemies[i]))
                         {

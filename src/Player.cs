@@ -168,7 +168,7 @@ public class Player
             case DraftItem.Type.CARD:
                 // With 9 or more cards AddNull fills an empty slot; -1 means none is free and the
                 // card is refunded for its cost.
-                if (hand.Count >= 9)
+                if (hand.Count >= DeckController.HAND_SIZE)
                 {
                     if (hand.AddNull(new Card(draft.card.level, draft.card.data)) == -1)
                     {

@@ -54,7 +54,7 @@ public class PlayerController : MonoBehaviour {
          if (i == PLAYER_ID) {
             player = new Player(i, "Player");
             player.deck.FillDefault(player.level);
-            player.hand.FillDefault(9);
+            player.hand.FillDefault(DeckController.HAND_SIZE);
 
             // With a human present the AI scoreboard is destroyed, so RestartAutoBattle, which
             // uses it, only works when no seat is human.
@@ -319,7 +319,7 @@ public class PlayerController : MonoBehaviour {
          // Gold is the smallest of round, 7 + round / 6 and 10; e.g. round 2 gives 2, round 8
          // gives 8, round 18 gives 10.
          players[i].ChangeMoney(Mathf.Min(round, 7 + round / 6, 10));
-         players[i].ChangeExp(2);
+         players[i].ChangeExp(DeckController.EXP_EACH_TURN);
 
          if (players[i].ID != PLAYER_ID) {
             // AI players get an extra 1, 2 or 3 gold from 3, 6 or 9 cards in hand; the human never

@@ -142,9 +142,9 @@ public class SynergyUI : MonoBehaviour
             }
         }
 
-        // School index 14 is scaled by the number of synergies that reach no tier; zero such
+        // The TEACHER school is scaled by the number of synergies that reach no tier; zero such
         // synergies wipes it out.
-        schoolBoosts[14].MultiplyBoost(nullCount);
+        schoolBoosts[(int)School.TEACHER].MultiplyBoost(nullCount);
     }
 
     /// <summary>
